@@ -1,0 +1,358 @@
+namespace VideoClient.UserControls
+{
+    using System;
+    using System.IO;
+    using System.Threading;
+    using System.Windows;
+    using System.Windows.Controls;
+    using System.Windows.Media;
+    using System.Windows.Media.Imaging;
+    using log4net;
+    using VideoClient.DragDrop;
+    using VideoClient.ViewModels.Enumeration;
+
+    public partial class SetErrorUserControl : UserControl, IDropHandler
+    {
+        // Fields
+        private static ILog logger = LogManager.GetLogger("RealTimeVideoUserControl");
+        private Size? ContainerSize;
+        private int errorCode = 0;
+        private Size? PlayerSize;
+        private Action<DropInfo> dropActionHandler;
+        private Action<object> mouseLeftClickHandler;
+        private Action<object, bool> refreshHandler;
+
+        // Events
+        public event Action<DropInfo> DropAction
+        {
+            add
+            {
+                // Lock-free add: if another thread swaps the delegate between the read and the
+                // exchange, CompareExchange returns the newer value and the loop retries on it, so
+                // no subscription is lost.
+                Action<DropInfo> a = this.dropActionHandler;
+                Action<DropInfo> b;
+                do
+                {
+                    b = a;
+                    Action<DropInfo> value2 = (Action<DropInfo>)Delegate.Combine(b, value);
+                    a = Interlocked.CompareExchange(ref this.dropActionHandler, value2, b);
+                }
+                while (a != b);
+            }
+            remove
+            {
+                // Same retry loop as add, so a removal never overwrites a concurrent add or
+                // remove.
+                Action<DropInfo> a = this.dropActionHandler;
+                Action<DropInfo> b;
+                do
+                {
+                    b = a;
+                    Action<DropInfo> value2 = (Action<DropInfo>)Delegate.Remove(b, value);
+                    a = Interlocked.CompareExchange(ref this.dropActionHandler, value2, b);
+                }
+                while (a != b);
+            }
+        }
+
+        public event Action<object> MouseLeftClick
+        {
+            add
+            {
+                Action<object> a = this.mouseLeftClickHandler;
+                Action<object> b;
+                do
+                {
+                    b = a;
+                    Action<object> value2 = (Action<object>)Delegate.Combine(b, value);
+                    a = Interlocked.CompareExchange(ref this.mouseLeftClickHandler, value2, b);
+                }
+                while (a != b);
+            }
+            remove
+            {
+                Action<object> a = this.mouseLeftClickHandler;
+                Action<object> b;
+                do
+                {
+                    b = a;
+                    Action<object> value2 = (Action<object>)Delegate.Remove(b, value);
+                    a = Interlocked.CompareExchange(ref this.mouseLeftClickHandler, value2, b);
+                }
+                while (a != b);
+            }
+        }
+
+        public event Action<object, bool> OnRefresh
+        {
+            add
+            {
+                Action<object, bool> a = this.refreshHandler;
+                Action<object, bool> b;
+                do
+                {
+                    b = a;
+                    Action<object, bool> value2 = (Action<object, bool>)Delegate.Combine(b, value);
+                    a = Interlocked.CompareExchange(ref this.refreshHandler, value2, b);
+                }
+                while (a != b);
+            }
+            remove
+            {
+                Action<object, bool> a = this.refreshHandler;
+                Action<object, bool> b;
+                do
+                {
+                    b = a;
+                    Action<object, bool> value2 = (Action<object, bool>)Delegate.Remove(b, value);
+                    a = Interlocked.CompareExchange(ref this.refreshHandler, value2, b);
+                }
+                while (a != b);
+            }
+        }
+
+        // Constructors
+        public SetErrorUserControl()
+        {
+            this.InitializeComponent();
+        }
+
+        // Methods
+        private void CaculateFitSize(Size containerSize, Size playerSize)
+        {
+            Size size = containerSize;
+            VideoScaleEnum videoScale = (VideoScaleEnum)AppContext.Context.AppCfg.VideoScale;
+            switch (videoScale)
+            {
+                case VideoScaleEnum.Auto:
+                    // Fits the snapshot's own ratio. For example, an 800x600 container (1.33) with
+                    // a 1920x1080 snapshot (1.78) is width-limited, giving 800 x (800*1080/1920) =
+                    // 800x450. The guard avoids dividing by a zero snapshot size.
+                    if (playerSize.Height > 0.0 && playerSize.Width > 0.0)
+                    {
+                        double num = containerSize.Width / ((float)containerSize.Height);
+                        double num2 = playerSize.Width / ((float)playerSize.Height);
+                        if (num > num2)
+                        {
+                            // The container is wider than the snapshot, so the height is kept and
+                            // the width shrinks. The cast truncates to whole pixels.
+                            size = new Size(
+                                (int)((playerSize.Width * containerSize.Height) / playerSize.Height),
+                                containerSize.Height);
+                        }
+                        else
+                        {
+                            size = new Size(containerSize.Width,
+                                (int)((containerSize.Width * playerSize.Height) / playerSize.Width));
+                        }
+                    }
+                    break;
+
+                case VideoScaleEnum.Full:
+                    break;
+
+                case VideoScaleEnum.Four_Three:
+                    // The guard skips the ratio when the height is zero, so the container size is
+                    // used unchanged.
+                    if (containerSize.Height > 0.0)
+                    {
+                        double num3 = containerSize.Width / ((float)containerSize.Height);
+                        if (num3 > ((double)4) / (3))
+                        {
+                            // For example, 1000x600 (1.67 > 1.33) becomes 800x600.
+                            size = new Size((4 * containerSize.Height) / 3.0, containerSize.Height);
+                        }
+                        else
+                        {
+                            size = new Size(containerSize.Width, (containerSize.Width * 3.0) / 4.0);
+                        }
+                    }
+                    break;
+
+                case VideoScaleEnum.Sixteen_Nie:
+                    if (containerSize.Height > 0.0)
+                    {
+                        double num4 = containerSize.Width / ((float)containerSize.Height);
+                        if (num4 > ((double)16) / (9))
+                        {
+                            // For example, 1000x500 (2.0 > 1.78) becomes 889x500 (888.9 before
+                            // rounding).
+                            size = new Size((16 * containerSize.Height) / 9.0, containerSize.Height);
+                        }
+                        else
+                        {
+                            // For example, 800x600 (1.33 < 1.78) becomes 800x450.
+                            size = new Size(containerSize.Width, (containerSize.Width * 9.0) / 16.0);
+                        }
+                    }
+                    break;
+
+                default:
+                    break;
+            }
+            if (videoScale != VideoScaleEnum.Full)
+            {
+                this.GridRoot.Height = size.Height;
+                this.GridRoot.Width = size.Width;
+                // Half of the leftover space goes on each side, truncated to an int, so the grid
+                // sits centred.
+                int num5 = (int)(base.Width - this.GridRoot.Width) / 2;
+                int num6 = (int)(base.Height - this.GridRoot.Height) / 2;
+                this.GridRoot.Margin = new Thickness(num5, num6, num5, num6);
+            }
+        }
+
+        /// <summary>
+        /// Sets PlayerSize as a side effect. The default image leaves PlayerSize unchanged, so the
+        /// last known snapshot size keeps driving the fit.
+        /// </summary>
+        private BitmapImage GetBitmapImage(string imagePath)
+        {
+            try
+            {
+                BitmapImage image = new BitmapImage();
+                image.BeginInit();
+                // OnLoad reads the whole file during EndInit, so the file is not held open
+                // afterwards. Freeze makes the image immutable and usable from other threads.
+                image.CacheOption = BitmapCacheOption.OnLoad;
+                image.UriSource = new Uri(imagePath, UriKind.Absolute);
+                image.EndInit();
+                image.Freeze();
+                if (imagePath != AppContext.Context.CameraDefaultImage)
+                {
+                    this.PlayerSize = new Size(image.Width, image.Height);
+                }
+                return image;
+            }
+            catch (Exception exception)
+            {
+                // On failure nothing is resized, because callers only fit when PlayerSize has a
+                // value, and the background gets a null image.
+                this.PlayerSize = null;
+                logger.ErrorFormat("设置错误提示异常，异常信息为：{0}", exception);
+                return null;
+            }
+        }
+
+        private void Grid_MouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        {
+            if (this.mouseLeftClickHandler != null)
+            {
+                this.mouseLeftClickHandler(this);
+            }
+        }
+
+        public void OnDragOver(DropInfo dropInfo)
+        {
+            dropInfo.Effects = DragDropEffects.Move;
+        }
+
+        public void OnDrop(DropInfo dropInfo)
+        {
+            if (this.dropActionHandler != null)
+            {
+                this.dropActionHandler(dropInfo);
+            }
+        }
+
+        /// <summary>
+        /// Stores the code for NotifyButtonRefresh. Only the second group of codes hides the
+        /// button. Any other code, listed or not, shows it, and the border stays 300x100 in every
+        /// case.
+        /// </summary>
+        private void SetButtonRefreshVisible(int errorCode)
+        {
+            this.errorCode = errorCode;
+            switch (errorCode)
+            {
+                case 0:
+                case 3:
+                case 4:
+                case 9:
+                case 10:
+                case 11:
+                case 12:
+                case -6:
+                case -20010:
+                case -24:
+                case -27:
+                case -48:
+                case -42:
+                case -20027:
+                case -20011:
+                case -100003:
+                case -100002:
+                case 6003:
+                case 6004:
+                case 6002:
+                case 6001:
+                    this.ButtonRefresh.Visibility = Visibility.Visible;
+                    this.BorderMsg.Width = 300.0;
+                    this.BorderMsg.Height = 100.0;
+                    break;
+
+                case 6:
+                case 7:
+                case -10:
+                case -14:
+                case -90:
+                case -20009:
+                case -100001:
+                    this.ButtonRefresh.Visibility = Visibility.Collapsed;
+                    this.BorderMsg.Width = 300.0;
+                    this.BorderMsg.Height = 100.0;
+                    break;
+
+                default:
+                    this.ButtonRefresh.Visibility = Visibility.Visible;
+                    this.BorderMsg.Width = 300.0;
+                    this.BorderMsg.Height = 100.0;
+                    break;
+            }
+        }
+
+        public void SetErrorMsg(string msg, int errorCode, string deviceID)
+        {
+            this.TextBlockErrorMsg.Text = msg;
+            // Uses the snapshot saved as "<deviceID>.jpg" when it exists, and otherwise the
+            // default camera image.
+            string str = AppContext.Context.CameraImagePath + @"\" + deviceID + ".jpg";
+            if (!File.Exists(str))
+            {
+                str = AppContext.Context.CameraDefaultImage;
+            }
+            // This must run before the fit below, because loading the image is what sets
+            // PlayerSize.
+            this.ImageBrushBackground.ImageSource = this.GetBitmapImage(str);
+            if (this.PlayerSize != null)
+            {
+                this.CaculateFitSize(new Size(this.ActualWidth, this.ActualHeight), (Size)this.PlayerSize);
+            }
+            this.SetButtonRefreshVisible(errorCode);
+        }
+
+        private void UserControl_SizeChanged(object sender, SizeChangedEventArgs e)
+        {
+            // Refits on every resize, but only once a snapshot size is known.
+            if (this.PlayerSize != null)
+            {
+                this.CaculateFitSize(new Size(this.ActualWidth, this.ActualHeight), (Size)this.PlayerSize);
+            }
+        }
+
+        private void ButtonRefresh_Click(object sender, RoutedEventArgs e)
+        {
+            this.NotifyButtonRefresh();
+        }
+
+        private void NotifyButtonRefresh()
+        {
+            if (this.refreshHandler != null)
+            {
+                // The flag is true only for error code -100002.
+                this.refreshHandler(this, this.errorCode == -100002);
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace VideoClient.Win32API
+{
+    /// <summary>
+    /// NativeMethods
+    /// </summary>
+    public partial class NativeMethods
+    {
+    }
+}
