@@ -25,4 +25,28 @@ namespace JalmeBex.Utility.Misc.CrossDomainCommReference {
         [System.ServiceModel.OperationContractAttribute(IsOneWay=true, Action="http://tempuri.org/IComm/OnCallbackEvent")]
         void OnCallbackEvent(string moduleId, int code, string eventXml);
     }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
+    public partial class CommClient : System.ServiceModel.DuplexClientBase<IComm>, IComm {
+        
+        public CommClient(System.ServiceModel.InstanceContext callbackInstance, System.ServiceModel.Channels.Binding binding, System.ServiceModel.EndpointAddress remoteAddress) : 
+                base(callbackInstance, binding, remoteAddress) {
+        }
+        
+        public string Connect() {
+            return base.Channel.Connect();
+        }
+        
+        public void Disconnect() {
+            base.Channel.Disconnect();
+        }
+        
+        public int SetCommand(int code, string commandXmlText) {
+            return base.Channel.SetCommand(code, commandXmlText);
+        }
+        
+        public string GetResponse(int code, string argXmlText) {
+            return base.Channel.GetResponse(code, argXmlText);
+        }
+    }
 }

@@ -1,0 +1,6 @@
+namespace JalmeBex.Utility.DataAccess
+{
+    public class DBManager : DBManagerBase
+    {
+    }
+}

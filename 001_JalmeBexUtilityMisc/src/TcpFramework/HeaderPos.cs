@@ -1,0 +1,9 @@
+namespace JalmeBex.Utility.Misc.TcpFramework
+{
+    /// <summary>
+    /// Position of a package header found by IDataResolver.HeaderScan.
+    /// </summary>
+    public class HeaderPos
+    {
+    }
+}
