@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using VideoClient.DataAccess;
 using VideoClient.DataAccess.QuabeTix;
-using VideoClient.DataAccess.QuabeTix.DataModel.Requests;
 using VideoClient.Interop;
 using VideoClient.IPCameraManager;
 using VideoClient.Utils;
@@ -310,7 +309,7 @@ namespace VideoClient
             }
             if (dev.VideoStatus == VideoStatusEnum.Opened)
             {
-                return ErrorCode.Success;
+                return AppConstants.CODE_SUCCESS;
             }
             // Video needs the media channel. Code 5 means the channel could not be opened.
             if (!OpenIPCameraChannelIfClosed(dev))
@@ -318,7 +317,7 @@ namespace VideoClient
                 return 5;
             }
             int ret = IPCameraMgr.OpenVideo(parameter);
-            if (ret == ErrorCode.Success)
+            if (ret == AppConstants.CODE_SUCCESS)
             {
               dev.VideoStatus = VideoStatusEnum.Opened;
             }
@@ -340,12 +339,12 @@ namespace VideoClient
             //判断是否需要关闭视频
             if (device.VideoStatus == VideoStatusEnum.Closed)
             {
-                return ErrorCode.Success;
+                return AppConstants.CODE_SUCCESS;
             }
             //将状态置为关闭，防止遗漏
            device.VideoStatus = VideoStatusEnum.Closed;
            IPCameraMgr.CloseVideo(device.ID);
-            return ErrorCode.Success;
+            return AppConstants.CODE_SUCCESS;
         }
 
         /// <summary>
@@ -356,7 +355,7 @@ namespace VideoClient
             //判断是否需要再次打开
             if (device.AudioStatus == AudioStatusEnum.Opened)
             {
-                return ErrorCode.Success;
+                return AppConstants.CODE_SUCCESS;
             }
             if (!OpenIPCameraChannelIfClosed(device))
             {
@@ -367,7 +366,7 @@ namespace VideoClient
                 DeviceID = device.ID
             };
             int ret = IPCameraMgr.OpenAudio(parameter);
-            if (ret == ErrorCode.Success)
+            if (ret == AppConstants.CODE_SUCCESS)
             {
                 //设备级别的操作成功后，修改UI模型
                 device.AudioStatus = AudioStatusEnum.Opened;
@@ -388,7 +387,7 @@ namespace VideoClient
             //判断是否需要重复关闭
             if (device.AudioStatus == AudioStatusEnum.Closed)
             {
-                return ErrorCode.Success;
+                return AppConstants.CODE_SUCCESS;
             }
             //先将状态置为关闭，防止遗漏
             device.AudioStatus = AudioStatusEnum.Closed;
@@ -425,14 +424,14 @@ namespace VideoClient
             //判断是否需要再次打开
             if (device.VoiceStatus == VoiceStatusEnum.Opened)
             {
-                return ErrorCode.Success;
+                return AppConstants.CODE_SUCCESS;
             }
             if (!OpenIPCameraChannelIfClosed(device))
             {
                 return 5;
             }
             int ret = IPCameraMgr.StartVoiceCall(device.ID);
-            if (ret == ErrorCode.Success)
+            if (ret == AppConstants.CODE_SUCCESS)
             {
                 device.VoiceStatus = VoiceStatusEnum.Opened;
             }
@@ -452,7 +451,7 @@ namespace VideoClient
             //判断是否需要关闭对话
             if (device.VoiceStatus == VoiceStatusEnum.Closed)
             {
-                return ErrorCode.Success;
+                return AppConstants.CODE_SUCCESS;
             }
             //将状态置为关闭，防止遗漏
             device.VoiceStatus = VoiceStatusEnum.Closed;
@@ -505,7 +504,7 @@ namespace VideoClient
             // logged in again.
             if (parameter.VideoStatus == VideoStatusEnum.Opened)
             {
-                return ErrorCode.Success;
+                return AppConstants.CODE_SUCCESS;
             }
             int galsavexHandle = 0;
             logger.InfoFormat("登录设备-开始, id:{0}, name:{1}", parameter.ID, parameter.Name);
@@ -522,7 +521,7 @@ namespace VideoClient
                 logger.ErrorFormat("登录设备异常, 异常信息为:{0}",ex);
                 return ret;
             }
-            if (ret == ErrorCode.Success)
+            if (ret == AppConstants.CODE_SUCCESS)
             {
                 // Later Device* calls and captures use this handle.
                 parameter.PIMIhandle = galsavexHandle;
@@ -554,7 +553,7 @@ namespace VideoClient
                 logger.ErrorFormat("登出设备异常, 异常信息为:{0}", ex);
                 return ret;
             }
-            if (ret == ErrorCode.Success)
+            if (ret == AppConstants.CODE_SUCCESS)
             {
                 // The handle is reset only on success. After a failed logout the old handle is
                 // kept.
@@ -587,7 +586,7 @@ namespace VideoClient
                 logger.ErrorFormat("打开视频设备异常, 异常信息为:{0}", ex);
                 return ret;
             }
-            if (ret == ErrorCode.Success)
+            if (ret == AppConstants.CODE_SUCCESS)
             {
                 // Setting Opened here also makes LoginDevice skip this device and lets
                 // RefreshOpenedCameraImage capture from it.
@@ -619,7 +618,7 @@ namespace VideoClient
                 logger.ErrorFormat("关闭视频设备异常, 异常信息为:{0}", ex);
                 return ret;
             }
-            if (ret == ErrorCode.Success)
+            if (ret == AppConstants.CODE_SUCCESS)
             {
                 parameter.VideoStatus = VideoStatusEnum.Closed;
                 logger.InfoFormat("关闭视频设备-结束, id:{0}, name:{1}", parameter.ID, parameter.Name);
@@ -649,7 +648,7 @@ namespace VideoClient
                 logger.ErrorFormat("打开音频设备异常, 异常信息为:{0}", ex);
                 return ret;
             }
-            if (ret == ErrorCode.Success)
+            if (ret == AppConstants.CODE_SUCCESS)
             {
                 parameter.AudioStatus = AudioStatusEnum.Opened;
                 logger.InfoFormat("打开音频设备-结束, id:{0}, name:{1}", parameter.ID, parameter.Name);
@@ -679,7 +678,7 @@ namespace VideoClient
                 logger.ErrorFormat("关闭音频设备异常, 异常信息为:{0}", ex);
                 return ret;
             }
-            if (ret == ErrorCode.Success)
+            if (ret == AppConstants.CODE_SUCCESS)
             {
                 parameter.AudioStatus = AudioStatusEnum.Closed;
                 logger.InfoFormat("关闭音频设备-结束, id:{0}, name:{1}", parameter.ID, parameter.Name);
@@ -699,7 +698,7 @@ namespace VideoClient
         {
             logger.InfoFormat("云台操作-开始, id:{0}, name:{1}", parameter.ID, parameter.Name);
             int ret = InteropConstants.VideoPlayerTutk_PTZAction(parameter.PIMIhandle, ptzCommand, 0);
-            if (ret != ErrorCode.Success)
+            if (ret != AppConstants.CODE_SUCCESS)
             {
                 parameter.AudioStatus = AudioStatusEnum.Opened;
                 logger.ErrorFormat("云台控制失败, 云台控制失败, code:{0}, id:{1}, name:{2}", ret, parameter.ID, parameter.Name);
@@ -938,7 +937,7 @@ namespace VideoClient
                     Password = dev.Password
                 };
                 int ret = IPCameraMgr.OpenIPCameraChannel(openParam);
-                if (ret != ErrorCode.Success)
+                if (ret != AppConstants.CODE_SUCCESS)
                 {
                     return false;
                 }

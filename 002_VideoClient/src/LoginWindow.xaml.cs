@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using VideoClient.Utils;
 using VideoClient.Windows;
 using VideoClient.Win32API;
-using VideoClient.Properties;
 using VideoClient.CustomControls;
 using System.Windows.Media.Animation;
 using VideoClient.DataAccess.QuabeTix.DataModel;

@@ -135,7 +135,7 @@ namespace VideoClient
             videoDataSource.DeviceID = deviceViewModel.ID;
             // 在Viewport中打开VideoDataSource
             var result = viewport.Open(videoDataSource);
-            if (result != (int)CommandResultCode.Success)
+            if (result != AppConstants.CODE_SUCCESS)
             {
                 ShowMessage("打开Viewport失败, code = {0}", result);
                 return;
@@ -147,7 +147,7 @@ namespace VideoClient
             // The cast yields null when Filler is not an IAVFrameHandler.
             openVideoParameter.AVFrameHandler = viewport.Filler as IPCameraManager.AVFrameHandler.IAVFrameHandler;
             result = AppContext.Context.OpenVideo(openVideoParameter);
-            if (result != (int)CommandResultCode.Success) // 控制台输出日志
+            if (result != AppConstants.CODE_SUCCESS) // 控制台输出日志
             {
                 ShowMessage("打开视频失败, 请看控制台的日志");
                 return;
@@ -156,7 +156,7 @@ namespace VideoClient
             // Audio is tried only after video succeeds, and an audio failure leaves the video
             // open.
             result = AppContext.Context.OpenAudio(deviceViewModel);
-            if (result != (int)CommandResultCode.Success) // 控制台输出日志
+            if (result != AppConstants.CODE_SUCCESS) // 控制台输出日志
             {
                 ShowMessage("打开音频失败, 请看控制台的日志");
                 return;
@@ -330,7 +330,7 @@ namespace VideoClient
         {
             switch (code)
             {
-                case (int)CommandResultCode.Success:
+                case AppConstants.CODE_SUCCESS:
                     return "操作成功";
             }
 

@@ -55,6 +55,18 @@ namespace VideoClient.Interop
         public const Int32 CODE_TUTK_AV_ER_INCOMPLETE_FRAME = -20013;
         public const Int32 CODE_TUTK_AV_ER_SESSION_CLOSE_BY_REMOTE = -20015;
         public const Int32 CODE_TUTK_AV_ER_REMOTE_TIMEOUT_DISCONNECT = -20016;
+
+        /// <summary>
+        /// The AV codes above under the names the receive loops compare with an int.
+        /// </summary>
+        public static class ENUM_AV_ER_CODE
+        {
+            public const Int32 AV_ER_DATA_NOREADY = CODE_TUTK_AV_ER_DATA_NOREADY;
+            public const Int32 AV_ER_LOSED_THIS_FRAME = CODE_TUTK_AV_ER_LOSED_THIS_FRAME;
+            public const Int32 AV_ER_INCOMPLETE_FRAME = CODE_TUTK_AV_ER_INCOMPLETE_FRAME;
+            public const Int32 AV_ER_SESSION_CLOSE_BY_REMOTE = CODE_TUTK_AV_ER_SESSION_CLOSE_BY_REMOTE;
+            public const Int32 AV_ER_REMOTE_TIMEOUT_DISCONNECT = CODE_TUTK_AV_ER_REMOTE_TIMEOUT_DISCONNECT;
+        }
         //AV Constants END
 
         //imievideoPlayer Constants

@@ -1,7 +1,4 @@
-using VideoClient.ServerControl.Request;
 using System.Windows;
-using VideoClient.ServiceProxies;
-using VideoClient.Model;
 using VideoClient.ViewModels.Enumeration;
 
 namespace VideoClient.ViewModels

@@ -7,7 +7,6 @@ using System.Windows.Shapes;
 using System.Net;
 using System.IO;
 using System.Threading.Tasks;
-using Utility.Misc;
 
 namespace VideoClient.Windows
 {

@@ -4,9 +4,7 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using VideoClient.Interop;
 using VideoClient.IPCameraManager.CommandParameters;
-using VideoClient.IPCameraManager.Utils;
 using VideoClient.IPCameraManager.Enumeration;
-using VideoClient.Consts;
 using VideoClient.IPCameraManager.AVFrameHandler;
 using System.IO;
 using System.Timers;
@@ -134,6 +132,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
 
             if (this.avIndex < 0)
             {
+                NotifyStatusChanged(IPCameraChannelStatusEnum.Error);
                 logger.WarnFormat("打开媒体通道失败, InteropConstants.Tutk_avClientStart失败, AVCode = {0}", avIndex);
                 return 1;
             }
@@ -144,7 +143,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
 
             logger.Info("打开媒体通道完毕");
 
-            return ErrorCodes.Success;
+            return AppConstants.CODE_SUCCESS;
         }
 
         /// <summary>
@@ -204,7 +203,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
 
             logger.Info("关闭媒体通道完毕");
 
-            return ErrorCodes.Success;
+            return AppConstants.CODE_SUCCESS;
         }
 
         #endregion
@@ -229,7 +228,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
             byte[] ioctrlBuf1 = new byte[2];
             IntPtr sndPtr1 = Marshal.UnsafeAddrOfPinnedArrayElement(ioctrlBuf1, 0);
             int avCode1 = InteropConstants.Tutk_avSendIOCtrl(this.avIndex, (int)InteropConstants.AVIOCtrlType.IOTYPE_INNER_SND_DATA_DELAY, sndPtr1, 2);
-            if (avCode1 != ErrorCodes.Success)
+            if (avCode1 != AppConstants.CODE_SUCCESS)
             {
                 logger.WarnFormat("播放视频失败, InteropConstants.Tutk_avSendIOCtrl失败, AVIOCtrlType = {0} AVCode = {1}", InteropConstants.AVIOCtrlType.IOTYPE_INNER_SND_DATA_DELAY, avCode1);
                 return 1;
@@ -240,7 +239,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
 
             IntPtr sndPtr = Marshal.UnsafeAddrOfPinnedArrayElement(ioctrlBuf, 0);
             int avCode = InteropConstants.Tutk_avSendIOCtrl(this.avIndex, (int)InteropConstants.ENUM_AVIOCTRL_MSGTYPE.IOTYPE_USER_IPCAM_START, sndPtr, 8);
-            if (avCode != ErrorCodes.Success)
+            if (avCode != AppConstants.CODE_SUCCESS)
             {
                 logger.WarnFormat("播放视频失败, InteropConstants.Tutk_avSendIOCtrl失败, AVIOCtrlType = {0} AVCode = {1}", InteropConstants.ENUM_AVIOCTRL_MSGTYPE.IOTYPE_USER_IPCAM_START,avCode);
                 return 1;
@@ -253,7 +252,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
             {
                 this.avFrameHandler = videoParam.AVFrameHandler;
                 avCode = this.avFrameHandler.Initialize();
-                if (avCode != ErrorCodes.Success)
+                if (avCode != AppConstants.CODE_SUCCESS)
                 {
                     logger.WarnFormat("打开视频渲染器失败, code = {0}", avCode);
                 }
@@ -272,7 +271,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
             
             logger.Info("打开视频成功");
 
-            return ErrorCodes.Success;
+            return AppConstants.CODE_SUCCESS;
         }
 
         /// <summary>
@@ -323,7 +322,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
 
                 IntPtr sndPtr = Marshal.UnsafeAddrOfPinnedArrayElement(ioctrlBuf, 0);
                 avCode = InteropConstants.Tutk_avSendIOCtrl(this.avIndex, (int)InteropConstants.ENUM_AVIOCTRL_MSGTYPE.IOTYPE_USER_IPCAM_STOP, sndPtr, 8);
-                if (avCode != ErrorCodes.Success)
+                if (avCode != AppConstants.CODE_SUCCESS)
                 {
                     logger.WarnFormat("关闭视频失败, avSendIOCtrl失败, IOType = {0}, AVCode = {1}", InteropConstants.ENUM_AVIOCTRL_MSGTYPE.IOTYPE_USER_IPCAM_STOP, avCode);
                 }   
@@ -351,7 +350,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
 
             logger.Info("关闭视频完毕");
 
-            return ErrorCodes.Success;
+            return AppConstants.CODE_SUCCESS;
         }
 
         /// <summary>
@@ -374,7 +373,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
 
             IntPtr sndPtr = Marshal.UnsafeAddrOfPinnedArrayElement(data, 0);
             int code = InteropConstants.Tutk_avSendIOCtrl(this.avIndex, (int)InteropConstants.ENUM_AVIOCTRL_MSGTYPE.IOTYPE_USER_IPCAM_SETSTREAMCTRL_REQ, sndPtr, data.Length);
-            if (code != ErrorCodes.Success)
+            if (code != AppConstants.CODE_SUCCESS)
             {
                 logger.WarnFormat("切换清晰度失败, InteropConstants.Tutk_avSendIOCtrl失败, AVIOCtrlType = {0} AVCode = {1}", InteropConstants.ENUM_AVIOCTRL_MSGTYPE.IOTYPE_USER_IPCAM_SETSTREAMCTRL_REQ, code);
                 return 1;
@@ -382,7 +381,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
 
             logger.Info("切换清晰度成功");
 
-            return ErrorCodes.Success;
+            return AppConstants.CODE_SUCCESS;
         }
 
         #endregion
@@ -503,7 +502,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
             byte[] openAudioReqData = new byte[8];
             IntPtr sndPtr1 = Marshal.UnsafeAddrOfPinnedArrayElement(openAudioReqData, 0);
             int avCode = InteropConstants.Tutk_avSendIOCtrl(this.avIndex, (int)InteropConstants.ENUM_AVIOCTRL_MSGTYPE.IOTYPE_USER_IPCAM_AUDIOSTART, sndPtr1, 8);
-            if (avCode != ErrorCodes.Success)
+            if (avCode != AppConstants.CODE_SUCCESS)
             {
                 logger.WarnFormat("打开音频失败, InteropConstants.Tutk_avSendIOCtrl失败, AVIOCtrlType = {0} AVCode = {1}", 
                     InteropConstants.ENUM_AVIOCTRL_MSGTYPE.IOTYPE_USER_IPCAM_AUDIOSTART, avCode);
@@ -522,7 +521,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
 
             logger.Info("打开音频成功");
 
-            return ErrorCodes.Success;
+            return AppConstants.CODE_SUCCESS;
         }
 
         /// <summary>
@@ -553,7 +552,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
                 byte[] closeAudioReqData = new byte[8];
                 IntPtr sndPtr = Marshal.UnsafeAddrOfPinnedArrayElement(closeAudioReqData, 0);
                 int avCode = InteropConstants.Tutk_avSendIOCtrl(this.avIndex, (int)InteropConstants.ENUM_AVIOCTRL_MSGTYPE.IOTYPE_USER_IPCAM_AUDIOSTOP, sndPtr, 8);
-                if (avCode != ErrorCodes.Success)
+                if (avCode != AppConstants.CODE_SUCCESS)
                 {
                     logger.WarnFormat("关闭音频失败, avSendIOCtrl失败, IOType = {0}, AVCode = {1}", InteropConstants.ENUM_AVIOCTRL_MSGTYPE.IOTYPE_USER_IPCAM_AUDIOSTOP, avCode);
                 }   
@@ -579,7 +578,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
 
             logger.Info("关闭音频完毕");
 
-            return ErrorCodes.Success;
+            return AppConstants.CODE_SUCCESS;
         }
       
         #endregion
@@ -837,7 +836,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
             if (this.isRecording)
             {
                 logger.Info("已经在录像了");
-                return ErrorCodes.Success;
+                return AppConstants.CODE_SUCCESS;
             }
 
             // Each file gets a new GUID name with no extension and is created in the current
@@ -852,7 +851,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
             // whenever it is true.
             this.isRecording = true;
 
-            return ErrorCodes.Success;
+            return AppConstants.CODE_SUCCESS;
         }
 
         /// <summary>
@@ -863,7 +862,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
         {
             if (!this.isRecording)
             {
-                return ErrorCodes.Success;
+                return AppConstants.CODE_SUCCESS;
             }
             else
             {
@@ -902,7 +901,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
                 }
             }
 
-            return ErrorCodes.Success;
+            return AppConstants.CODE_SUCCESS;
         }
 
         #endregion
@@ -933,7 +932,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
                 Buffer.BlockCopy(UInt2ByteArrayLittle((uint)2), 0, reqData, 0, 4);
                 Buffer.BlockCopy(UInt2ByteArrayLittle((uint)param.ZoomCenterX), 0, reqData, 4, 4);
                 Buffer.BlockCopy(UInt2ByteArrayLittle((uint)param.ZoomCenterY), 0, reqData, 8, 4);
-                reqType = (int)InteropConstants.ENUM_AVIOCTRL_MSGTYPE.IOTYPE_USER_IPCAM_ZOOM_COMMAND;
+                reqType = (int)InteropConstants.ENUM_AVIOCTRL_MI.IOTYPE_USER_IPCAM_IMI_MAGIC_ZOOM_REQ;
             }
 
             // Returns 7 without sending anything when the type is neither Pan nor Zoom, or when
@@ -946,7 +945,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
 
             IntPtr sndPtr = Marshal.UnsafeAddrOfPinnedArrayElement(reqData, 0);
             int avCode = InteropConstants.Tutk_avSendIOCtrl(this.avIndex, reqType, sndPtr, reqData.Length);
-            if (avCode != ErrorCodes.Success)
+            if (avCode != AppConstants.CODE_SUCCESS)
             {
                 logger.WarnFormat("PTZControl失败, InteropConstants.Tutk_avSendIOCtrl失败, AVIOCtrlType = {0} AVCode = {1}", reqType, avCode);
                 return 1;
@@ -954,7 +953,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
 
             logger.Info("PTZControl成功");
 
-            return ErrorCodes.Success;
+            return AppConstants.CODE_SUCCESS;
         }
 
         #region 对讲
@@ -988,11 +987,11 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
             Buffer.BlockCopy(UInt2ByteArrayLittle(this.voiceCallPhoneID), 0, avReqData, 8, 4);
 
             IntPtr sndPtr = Marshal.UnsafeAddrOfPinnedArrayElement(avReqData, 0);
-            int avCode = InteropConstants.Tutk_avSendIOCtrl(this.avIndex, (int)InteropConstants.ENUM_AVIOCTRL_MI.IOTYPE_USER_IPCAM_IMI_A2D_VOICECALL_C,
+            int avCode = InteropConstants.Tutk_avSendIOCtrl(this.avIndex, (int)InteropConstants.ENUM_AVIOCTRL_MI.IOTYPE_USER_IPCAM_IMI_A2D_VOICECALL_DIAL_UP,
                  sndPtr, avReqData.Length);
             // Returning here leaves nothing to release, because channels, buffer and timer are
             // only acquired after this request succeeds.
-            if (avCode != ErrorCodes.Success)
+            if (avCode != AppConstants.CODE_SUCCESS)
             {
                 logger.WarnFormat("启动语音通话失败, AVCode = {0}", avCode);
                 return 1;
@@ -1028,7 +1027,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
 
             sndPtr = Marshal.UnsafeAddrOfPinnedArrayElement(avReqData, 0);
             avCode = InteropConstants.Tutk_avSendIOCtrl(avIndex, (int)InteropConstants.ENUM_AVIOCTRL_MSGTYPE.IOTYPE_USER_IPCAM_SPEAKERSTART, sndPtr, 8);
-            if (avCode != ErrorCodes.Success)
+            if (avCode != AppConstants.CODE_SUCCESS)
             {
                 logger.WarnFormat("启动语音通话失败, AVCode = {0}", avCode);
                 return 1;
@@ -1051,7 +1050,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
 
             //第四步：监听close command so that can clean memory when close IPCamera
             avCode = InteropConstants.Tutk_IOTC_Session_Channel_ON(this.sessionID, (byte)iotcChannelIDKeepAlive);
-            if (avCode != ErrorCodes.Success)
+            if (avCode != AppConstants.CODE_SUCCESS)
             {
                 logger.WarnFormat("启动语音通话失败, AVCode = {0}", avCode);
                 return 1;
@@ -1069,7 +1068,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
 
             logger.Info("呼叫小白成功");
 
-            return ErrorCodes.Success;
+            return AppConstants.CODE_SUCCESS;
         }
 
         /// <summary>
@@ -1095,7 +1094,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
             int iotcCode = InteropConstants.Tutk_IOTC_Session_Channel_OFF(this.sessionID, (byte)iotcChannelIDKeepAlive);
             // Every failure in this method is only logged; teardown continues and Success is
             // always returned.
-            if (iotcCode != ErrorCodes.Success)
+            if (iotcCode != AppConstants.CODE_SUCCESS)
             {
                 logger.WarnFormat("关闭语音通话失败, IOTCCode = {0}", iotcCode);
             }
@@ -1109,7 +1108,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
             IntPtr sndPtr = Marshal.UnsafeAddrOfPinnedArrayElement(avReqData, 0);
             int avCode = InteropConstants.Tutk_avSendIOCtrl(this.avIndex, (int)InteropConstants.ENUM_AVIOCTRL_MSGTYPE.IOTYPE_USER_IPCAM_SPEAKERSTOP,
                 sndPtr, 8);
-            if (avCode != ErrorCodes.Success)
+            if (avCode != AppConstants.CODE_SUCCESS)
             {
                 logger.WarnFormat("关闭语音通话失败, InteropConstants.Tutk_avSendIOCtrl失败, AVIOCtrlType = {0} AVCode = {1}", InteropConstants.ENUM_AVIOCTRL_MSGTYPE.IOTYPE_USER_IPCAM_SPEAKERSTOP, avCode);                
             }  
@@ -1125,11 +1124,11 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
             Buffer.BlockCopy(UInt2ByteArrayLittle(this.voiceCallSessionID), 0, avReqData, 0, 4);
             Buffer.BlockCopy(UInt2ByteArrayLittle(this.voiceCallPhoneID), 0, avReqData, 4, 4);
 
-            int cmdType = (int)InteropConstants.ENUM_AVIOCTRL_MI.IOTYPE_USER_IPCAM_IMI_A2D_VOICECALL_HUNG_UP_RESP;
+            int cmdType = (int)InteropConstants.ENUM_AVIOCTRL_MI.IOTYPE_USER_IPCAM_IMI_A2D_VOICECALL_HUNG_UP;
 
             sndPtr = Marshal.UnsafeAddrOfPinnedArrayElement(avReqData, 0);
             avCode = InteropConstants.Tutk_avSendIOCtrl(this.avIndex, cmdType, sndPtr, 8);
-            if (avCode != ErrorCodes.Success)
+            if (avCode != AppConstants.CODE_SUCCESS)
             {
                 logger.WarnFormat("关闭语音通话失败, InteropConstants.Tutk_avSendIOCtrl失败, AVIOCtrlType = {0} AVCode = {1}", InteropConstants.ENUM_AVIOCTRL_MI.IOTYPE_USER_IPCAM_IMI_A2D_VOICECALL_HUNG_UP, avCode);                
             }
@@ -1142,7 +1141,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
 
             logger.Info("关闭和小白的通话成功");
 
-            return ErrorCodes.Success;
+            return AppConstants.CODE_SUCCESS;
         }
 
         /// <summary>
@@ -1177,13 +1176,13 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
             IntPtr sndFrmInfoPtr = Marshal.UnsafeAddrOfPinnedArrayElement(frameInfo, 0);
 
             int avCode = InteropConstants.Tutk_avSendAudioData((int)this.avChannelIDSendingAudioData, sndDataPtr, audioData.Length, sndFrmInfoPtr, 16);
-            if (avCode != ErrorCodes.Success)
+            if (avCode != AppConstants.CODE_SUCCESS)
             {
                 logger.WarnFormat("发送音频数据失败, AVCode = {0}", avCode);                
                 return 1;
             }
 
-            return ErrorCodes.Success;
+            return AppConstants.CODE_SUCCESS;
         }
 
         #endregion

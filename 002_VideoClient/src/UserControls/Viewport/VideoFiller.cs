@@ -4,7 +4,6 @@ using System.Windows.Interop;
 using System.Drawing;
 using VideoClient.Interop;
 using VideoClient.IPCameraManager.AVFrameHandler;
-using Utility.ObjectMapper;
 using VideoClient.ViewModels;
 using VideoClient.ViewModels.Enumeration;
 using VideoClient.DragDrop;

@@ -1,6 +1,4 @@
 using System;
-using VideoClient.RawStreamDecoder;
-using VideoClient.DATManager;
 using VideoClient.IPCameraManager;
 
 namespace VideoClient.UserControls.Viewport

@@ -1,0 +1,9 @@
+namespace VideoClient.IPCameraManager.CommandParameters
+{
+    /// <summary>
+    /// 开始录像参数
+    /// </summary>
+    public class StartRecordParameter : CommandParameter
+    {
+    }
+}
