@@ -612,7 +612,7 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
 
                 if (!info.IsAuthenticated)
                 {
-                    if (cmdType == (int)QuickTcpMsgType.AuthReq)
+                    if (cmdType == (int)QuickTcpMsgType.Authenticate)
                     {
                         this.HandleAuthReq(e.ClientHandle, info, targetBuffer, targetStart, targetLen, callSeq);
                     }

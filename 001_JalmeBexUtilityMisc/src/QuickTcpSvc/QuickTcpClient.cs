@@ -125,9 +125,9 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
                 Buffer.BlockCopy(utf8, 0, buf, CMD_MSG_OFFSET, utf8.Length);
 
                 logger.DebugFormat("开始发送指令：{0}({1}), 参数：{2}", xmlType, seq, xmlMsg);
-                PackAndSend(QuickTcpMsgType.XmlMsg, buf, seq);
                 SyncComuni sync = new SyncComuni();
                 reqeustMap.Add(seq, sync);
+                PackAndSend(QuickTcpMsgType.XmlMsg, buf, seq);
                 bool gotSignal = sync.ResetEvent.WaitOne(timeout);
 
                 if (gotSignal)
@@ -160,9 +160,9 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
             try
             {
                 logger.DebugFormat("开始发送rawMsg消息, Seq:{0}", seq);
-                PackAndSend(QuickTcpMsgType.RawMsg, rawMsg, seq);
                 SyncComuni sync = new SyncComuni();
                 reqeustMap.Add(seq, sync);
+                PackAndSend(QuickTcpMsgType.RawMsg, rawMsg, seq);
                 bool gotSignal = sync.ResetEvent.WaitOne(timeout);
                 
                 if (gotSignal)
@@ -315,17 +315,20 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
 
             switch ((QuickTcpMsgType)dataType)
             {
-                case QuickTcpMsgType.AuthOk:
+                case QuickTcpMsgType.AuthAck:
                     logger.InfoFormat("验证已通过");
                     NotifyStatusChanged(QuickTcpClientStatus.Connected);
                     heartTimer.Change(1 * 1000, heartInterval);
                     break;
-                case QuickTcpMsgType.Heartbeat:
+                case QuickTcpMsgType.HeartbeatAck:
                     logger.InfoFormat("接收到心跳回复");
                     break;
-                case QuickTcpMsgType.PushCmd:
+                case QuickTcpMsgType.PushXmlEvent:
                     logger.InfoFormat("处理实时事件");
                     HandlePushXmlEvent(data, startIdx, dataLen, seq);
+                    break;
+                case QuickTcpMsgType.PushRawEvent:
+                    HandlePushRawEvent(data, startIdx, dataLen, seq);
                     break;
                 case QuickTcpMsgType.XmlMsgAck:
                     logger.InfoFormat("处理XmlMsgAck");

@@ -1,0 +1,187 @@
+using log4net;
+using System;
+using System.Net.Sockets;
+
+namespace JalmeBex.Utility.Misc.TcpFramework
+{
+    /// <summary>
+    /// Tcp client: one connection at a time, its stream handed on as packages cut by the IDataResolver.
+    /// Connected is raised with the SocketError also when the connection fails; Disconnected when
+    /// the server ends the connection (not on Disconnect).
+    /// </summary>
+    public class TcpCli
+    {
+        private static ILog logger = LogManager.GetLogger(typeof(TcpCli));
+
+        private IDataResolver dataResolver;
+        private int receiveBufferSize;
+        private Socket socket;
+        private object syncRoot = new object();
+
+        public TcpCli(IDataResolver dataResolver, int receiveBufferSize)
+        {
+            this.dataResolver = dataResolver;
+            this.receiveBufferSize = receiveBufferSize;
+        }
+
+        public event EventHandler<NetEventArgs> Connected;
+        public event EventHandler<NetEventArgs> Disconnected;
+        public event EventHandler<DataReceivedEventArgs> DataReceived;
+        public event EventHandler<DataSentEventArgs> DataSent;
+
+        public bool BeginConnect(string host, int port)
+        {
+            this.Disconnect();
+            try
+            {
+                Socket client = new Socket(SocketType.Stream, ProtocolType.Tcp);
+                lock (this.syncRoot)
+                {
+                    this.socket = client;
+                }
+
+                client.BeginConnect(host, port, this.EndConnect, client);
+                return true;
+            }
+            catch (Exception ex)
+            {
+                logger.Warn("连接服务器异常", ex);
+                return false;
+            }
+        }
+
+        public void Disconnect()
+        {
+            Socket client;
+            lock (this.syncRoot)
+            {
+                client = this.socket;
+                this.socket = null;
+            }
+
+            if (client != null)
+            {
+                client.Close();
+            }
+        }
+
+        public SocketError SendAsync(byte[] data)
+        {
+            Socket client = this.socket;
+            if (client == null || !client.Connected)
+            {
+                return SocketError.NotConnected;
+            }
+
+            return PackageReader.SendAsync(client, data, e => this.Raise(this.DataSent, e));
+        }
+
+        private void EndConnect(IAsyncResult ar)
+        {
+            Socket client = (Socket)ar.AsyncState;
+            SocketError error = SocketError.Success;
+            try
+            {
+                client.EndConnect(ar);
+            }
+            catch (SocketException ex)
+            {
+                error = ex.SocketErrorCode;
+            }
+            catch (ObjectDisposedException)
+            {
+                logger.Debug("连接已取消");
+                return;
+            }
+
+            this.Raise(this.Connected, new NetEventArgs(client, error));
+            if (error != SocketError.Success)
+            {
+                return;
+            }
+
+            SocketAsyncEventArgs readArgs = new SocketAsyncEventArgs();
+            readArgs.SetBuffer(new byte[this.receiveBufferSize], 0, this.receiveBufferSize);
+            readArgs.AcceptSocket = client;
+            readArgs.UserToken = new PackageReader(this.dataResolver);
+            readArgs.Completed += (sender, e) =>
+            {
+                if (this.ProcessReceive(e))
+                {
+                    this.StartReceive(e);
+                }
+            };
+            this.StartReceive(readArgs);
+        }
+
+        private void StartReceive(SocketAsyncEventArgs readArgs)
+        {
+            try
+            {
+                while (!readArgs.AcceptSocket.ReceiveAsync(readArgs))
+                {
+                    if (!this.ProcessReceive(readArgs))
+                    {
+                        return;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                logger.Debug("接收数据异常", ex);
+                this.CloseSocket(readArgs);
+            }
+        }
+
+        /// <summary>
+        /// Hands the received data on; closes the connection and returns false when it ends.
+        /// </summary>
+        private bool ProcessReceive(SocketAsyncEventArgs readArgs)
+        {
+            if (readArgs.BytesTransferred > 0 && readArgs.SocketError == SocketError.Success &&
+                ((PackageReader)readArgs.UserToken).Read(readArgs.AcceptSocket, readArgs.Buffer, readArgs.Offset, readArgs.BytesTransferred, e => this.Raise(this.DataReceived, e)))
+            {
+                return true;
+            }
+
+            this.CloseSocket(readArgs);
+            return false;
+        }
+
+        private void CloseSocket(SocketAsyncEventArgs readArgs)
+        {
+            Socket client = readArgs.AcceptSocket;
+            bool isCurrent;
+            lock (this.syncRoot)
+            {
+                isCurrent = (this.socket == client);
+                if (isCurrent)
+                {
+                    this.socket = null;
+                }
+            }
+
+            if (isCurrent)
+            {
+                this.Raise(this.Disconnected, new NetEventArgs(client, readArgs.SocketError));
+            }
+            client.Close();
+            readArgs.Dispose();
+        }
+
+        private void Raise<T>(EventHandler<T> handler, T e) where T : EventArgs
+        {
+            try
+            {
+                if (handler != null)
+                {
+                    handler(this, e);
+                }
+            }
+            catch (Exception ex)
+            {
+                logger.Error("事件处理异常", ex);
+            }
+        }
+    }
+}
