@@ -39,6 +39,7 @@ namespace VideoClient
         {
             try
             {
+                VideoClient.Interop.InteropConstants.VideoPlayerTutk_Fini();
             }
             catch (Exception)
             {

@@ -174,6 +174,10 @@ namespace VideoClient
                 return 1;
             }
             logger.InfoFormat("进入系统，初始化成功");
+            this.IPCameraMgr = new IPCameraMgr();
+            this.IPCameraMgr.Initialize(null);
+            this.IPCameraMgr.MediaDataReceived += IPCameraMgr_MediaDataReceived;
+            this.IPCameraTreeViewModel = new TreeViewModel();
             this.DataAccessor = new TalvaVoDataAccessor();
             initRet = DataAccessor.Initialize(userToken, AppCfg.ReceiveTimeout);
             if (initRet != 0)
@@ -700,7 +704,6 @@ namespace VideoClient
             int ret = InteropConstants.VideoPlayerTutk_PTZAction(parameter.PIMIhandle, ptzCommand, 0);
             if (ret != AppConstants.CODE_SUCCESS)
             {
-                parameter.AudioStatus = AudioStatusEnum.Opened;
                 logger.ErrorFormat("云台控制失败, 云台控制失败, code:{0}, id:{1}, name:{2}", ret, parameter.ID, parameter.Name);
                 return ret;
             }
@@ -810,7 +813,7 @@ namespace VideoClient
                         if (tmp == null)
                         {
                             item.CameraImage = GetIPCameraImage(item.ID);
-                            IPCameraList.Add(item);
+                            Dispatcher.Invoke(new Action(() => IPCameraList.Add(item)));
                         }
                         else
                         {
