@@ -5,7 +5,7 @@ namespace VideoClient.UserControls.Viewport
     public class VideoDataSource : ViewportDataSource 
     {
         public string DeviceID { get; set; }
-        public override ViewportHelper.DataSourceTypeEnum Type
+        public override DataSourceTypeEnum Type
         {
             get
             {
@@ -18,7 +18,7 @@ namespace VideoClient.UserControls.Viewport
     public class ButtonDataSource : ViewportDataSource 
     {
         
-        public override ViewportHelper.DataSourceTypeEnum Type
+        public override DataSourceTypeEnum Type
         {
             get
             {
