@@ -1,6 +1,9 @@
 using System;
 using System.Windows;
 
+// log4net reads its settings from VideoClient.exe.config
+[assembly: log4net.Config.XmlConfigurator(Watch = false)]
+
 namespace VideoClient
 {
     /// <summary>
@@ -14,6 +17,18 @@ namespace VideoClient
         {
             Application.Current.DispatcherUnhandledException += Current_DispatcherUnhandledException;
             AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
+        }
+
+        /// <summary>
+        /// MainForm is the program's window: closing it ends the app, while closing LoginWindow,
+        /// the only WPF window, does not (ShutdownMode is OnExplicitShutdown).
+        /// </summary>
+        private void App_Startup(object sender, StartupEventArgs e)
+        {
+            System.Windows.Forms.Integration.WindowsFormsHost.EnableWindowsFormsInterop();
+            MainForm mainForm = new MainForm();
+            mainForm.FormClosed += (s, args) => Shutdown();
+            mainForm.Show();
         }
 
         private void Current_DispatcherUnhandledException(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs e)

@@ -143,6 +143,7 @@ namespace VideoClient.UserControls
             videoPlayerToolBarUserControl = new VideoPlayerToolBarUserControl();
             videoPlayerToolBarUserControl.CancelSinglePlay += new Action<object>(videoPlayerToolBarUserControl_CancelSinglePlay);
             videoPlayerToolBarUserControl.SetAudioStatus += new Action<bool, IPCameraViewModel>(videoPlayerToolBarUserControl_SetAudioStatus);
+            videoPlayerToolBarUserControl.PTZControlUserControl.OnPTZCommand += new Action<InteropConstants.PlayerPTZCommand>(videoPlayerToolBarUserControl_OnPTZCommand);
 
             playSetModeUserControl = new PlaySetModeUserControl();
             playSetModeUserControl.SetLayoutMode += new Action<LayoutModeEnum>(playSetModeUserControl_SetLayoutMode);
@@ -1096,6 +1097,7 @@ namespace VideoClient.UserControls
         private void videoPlayerToolBarUserControl_CancelSinglePlay(object obj)
         {
             WriteMaxPlayTime();
+            panelPlaySetMode.Visible = true;
             DisplayCameraList();
             viewportLayoutUserControl.RestoreMaxmizedViewport();
         }
@@ -1104,6 +1106,24 @@ namespace VideoClient.UserControls
         private void videoPlayerToolBarUserControl_SetAudioStatus(bool isOpen, IPCameraViewModel ipCamera)
         {
             SetAudioStatus(isOpen, ipCamera);
+        }
+
+        /// <summary>
+        /// 单播页面云台控制: the command goes to the camera of the maximised viewport, on the UI
+        /// thread, since a held button repeats it from a timer thread.
+        /// </summary>
+        private void videoPlayerToolBarUserControl_OnPTZCommand(InteropConstants.PlayerPTZCommand ptzCommand)
+        {
+            this.BeginInvoke(new Action(() =>
+            {
+                ViewportUserControl viewport = viewportLayoutUserControl.maxmizedViewport;
+                VideoDataSource videoDataSource = viewport != null ? viewport.DataSource as VideoDataSource : null;
+                IPCameraViewModel ipCamera;
+                if (videoDataSource != null && AppContext.Context.GetIPCameraViewModelByID(videoDataSource.DeviceID, out ipCamera))
+                {
+                    AppContext.Context.DevicePTZControl(ipCamera, ptzCommand);
+                }
+            }));
         }
 
         /// <summary>

@@ -10,6 +10,7 @@ namespace VideoClient.UserControls
     using log4net;
     using VideoClient.DragDrop;
     using VideoClient.ViewModels.Enumeration;
+    using AppContext = VideoClient.AppContext;
 
     public partial class SetErrorUserControl : UserControl, IDropHandler
     {

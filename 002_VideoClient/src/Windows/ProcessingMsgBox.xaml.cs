@@ -13,6 +13,9 @@ namespace VideoClient.Windows
         public ProcessingMsgBox()
         {
             InitializeComponent();
+            // The box closes only when the client has started: Alt+F4 is swallowed.
+            PreviewKeyDown += OnPreviewKeyDown;
+            PreviewKeyUp += OnPreviewKeyUp;
         }
         /// <summary>
         /// Dispatcher.Invoke lets worker threads update the text, blocking them until the UI thread

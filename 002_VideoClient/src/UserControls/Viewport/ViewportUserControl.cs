@@ -66,6 +66,7 @@ namespace VideoClient.UserControls.Viewport
             this.PanelFiller.DropAction += new Action<DropInfo>(PanelFiller_DropAction);
 
             this.frameAnimationUserControl.MouseLeftButtonDown += new MouseButtonEventHandler(frameAnimationUserControl_MouseLeftButtonDown);
+            this.frameAnimationUserControl.MouseDoubleClick += new MouseButtonEventHandler(frameAnimationUserControl_MouseDoubleClick);
             // This brush copies BackColor as set by InitializeComponent, so this must run after
             // it. Open uses it as the animation's list background so the list blends with the
             // pane.
@@ -244,7 +245,7 @@ namespace VideoClient.UserControls.Viewport
             // Close needs a prior Open. It dereferences currentFiller, which is null before Open
             // and after a previous Close.
             this.LabelErrorMessage.Text = null;
-            if(this.frameAnimationUserControl.Status==VideoClient.UserControls.Viewport.FrameAnimationUserControl.AnimationStatusEnum.Started)
+            if(this.frameAnimationUserControl.Status==VideoClient.UserControls.FrameAnimationUserControl.AnimationStatusEnum.Started)
             { this.frameAnimationUserControl.Stop(); }
             this.PanelTitle.Controls.Clear();
             // Clear removes the title, loading, filler, error and password hosts, and also the
