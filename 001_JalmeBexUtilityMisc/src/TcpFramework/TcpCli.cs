@@ -103,49 +103,9 @@ namespace JalmeBex.Utility.Misc.TcpFramework
             SocketAsyncEventArgs readArgs = new SocketAsyncEventArgs();
             readArgs.SetBuffer(new byte[this.receiveBufferSize], 0, this.receiveBufferSize);
             readArgs.AcceptSocket = client;
-            readArgs.UserToken = new PackageReader(this.dataResolver);
-            readArgs.Completed += (sender, e) =>
-            {
-                if (this.ProcessReceive(e))
-                {
-                    this.StartReceive(e);
-                }
-            };
-            this.StartReceive(readArgs);
-        }
-
-        private void StartReceive(SocketAsyncEventArgs readArgs)
-        {
-            try
-            {
-                while (!readArgs.AcceptSocket.ReceiveAsync(readArgs))
-                {
-                    if (!this.ProcessReceive(readArgs))
-                    {
-                        return;
-                    }
-                }
-            }
-            catch (Exception ex)
-            {
-                logger.Debug("接收数据异常", ex);
-                this.CloseSocket(readArgs);
-            }
-        }
-
-        /// <summary>
-        /// Hands the received data on; closes the connection and returns false when it ends.
-        /// </summary>
-        private bool ProcessReceive(SocketAsyncEventArgs readArgs)
-        {
-            if (readArgs.BytesTransferred > 0 && readArgs.SocketError == SocketError.Success &&
-                ((PackageReader)readArgs.UserToken).Read(readArgs.AcceptSocket, readArgs.Buffer, readArgs.Offset, readArgs.BytesTransferred, e => this.Raise(this.DataReceived, e)))
-            {
-                return true;
-            }
-
-            this.CloseSocket(readArgs);
-            return false;
+            readArgs.UserToken = new PackageReader(this.dataResolver, e => this.Raise(this.DataReceived, e), this.CloseSocket);
+            readArgs.Completed += PackageReader.ReceiveCompleted;
+            PackageReader.StartReceive(readArgs);
         }
 
         private void CloseSocket(SocketAsyncEventArgs readArgs)

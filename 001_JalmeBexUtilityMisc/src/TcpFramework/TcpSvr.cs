@@ -89,13 +89,7 @@ namespace JalmeBex.Utility.Misc.TcpFramework
             {
                 SocketAsyncEventArgs readArgs = new SocketAsyncEventArgs();
                 readArgs.SetBuffer(new byte[receiveBufferSize], 0, receiveBufferSize);
-                readArgs.Completed += (sender, e) =>
-                {
-                    if (this.ProcessReceive(e))
-                    {
-                        this.StartReceive(e);
-                    }
-                };
+                readArgs.Completed += PackageReader.ReceiveCompleted;
                 this.readPool.Push(readArgs);
             }
         }
@@ -204,46 +198,12 @@ namespace JalmeBex.Utility.Misc.TcpFramework
 
             SocketAsyncEventArgs readArgs = this.readPool.Pop();
             readArgs.AcceptSocket = client;
-            readArgs.UserToken = new PackageReader(this.dataResolver);
+            readArgs.UserToken = new PackageReader(this.dataResolver, e => this.Raise(this.DataReceived, e), this.CloseClientSocket);
 
             NetEventArgs args = new NetEventArgs(client);
             this.clients[args.ClientHandle] = client;
             this.Raise(this.ClientConnected, args);
-            this.StartReceive(readArgs);
-        }
-
-        private void StartReceive(SocketAsyncEventArgs readArgs)
-        {
-            try
-            {
-                while (!readArgs.AcceptSocket.ReceiveAsync(readArgs))
-                {
-                    if (!this.ProcessReceive(readArgs))
-                    {
-                        return;
-                    }
-                }
-            }
-            catch (Exception ex)
-            {
-                logger.Warn("接收数据异常", ex);
-                this.CloseClientSocket(readArgs);
-            }
-        }
-
-        /// <summary>
-        /// Hands the received data on; closes the client and returns false when the connection ends.
-        /// </summary>
-        private bool ProcessReceive(SocketAsyncEventArgs readArgs)
-        {
-            if (readArgs.BytesTransferred > 0 && readArgs.SocketError == SocketError.Success &&
-                ((PackageReader)readArgs.UserToken).Read(readArgs.AcceptSocket, readArgs.Buffer, readArgs.Offset, readArgs.BytesTransferred, e => this.Raise(this.DataReceived, e)))
-            {
-                return true;
-            }
-
-            this.CloseClientSocket(readArgs);
-            return false;
+            PackageReader.StartReceive(readArgs);
         }
 
         private void CloseClientSocket(SocketAsyncEventArgs readArgs)
@@ -279,22 +239,76 @@ namespace JalmeBex.Utility.Misc.TcpFramework
     /// </summary>
     internal class PackageReader
     {
+        private static ILog logger = LogManager.GetLogger(typeof(PackageReader));
+
         private IDataResolver dataResolver;
+        private Action<DataReceivedEventArgs> handOn;
+        private Action<SocketAsyncEventArgs> close;
         private byte[] header;
         private int headerReceived;
         private int remainSize;
         private int packageIndex;
 
-        internal PackageReader(IDataResolver dataResolver)
+        /// <param name="handOn">gets each package or piece</param>
+        /// <param name="close">closes the connection when it ends</param>
+        internal PackageReader(IDataResolver dataResolver, Action<DataReceivedEventArgs> handOn, Action<SocketAsyncEventArgs> close)
         {
             this.dataResolver = dataResolver;
             this.header = new byte[dataResolver.HeaderSize];
+            this.handOn = handOn;
+            this.close = close;
+        }
+
+        /// <summary>
+        /// Receives on readArgs.AcceptSocket (its UserToken a PackageReader) until the connection ends.
+        /// </summary>
+        internal static void StartReceive(SocketAsyncEventArgs readArgs)
+        {
+            PackageReader reader = (PackageReader)readArgs.UserToken;
+            try
+            {
+                while (!readArgs.AcceptSocket.ReceiveAsync(readArgs))
+                {
+                    if (!reader.ProcessReceive(readArgs))
+                    {
+                        return;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                logger.Debug("接收数据异常", ex);
+                reader.close(readArgs);
+            }
+        }
+
+        internal static void ReceiveCompleted(object sender, SocketAsyncEventArgs readArgs)
+        {
+            if (((PackageReader)readArgs.UserToken).ProcessReceive(readArgs))
+            {
+                StartReceive(readArgs);
+            }
+        }
+
+        /// <summary>
+        /// Hands the received data on; closes the connection and returns false when it ends.
+        /// </summary>
+        private bool ProcessReceive(SocketAsyncEventArgs readArgs)
+        {
+            if (readArgs.BytesTransferred > 0 && readArgs.SocketError == SocketError.Success &&
+                this.Read(readArgs.AcceptSocket, readArgs.Buffer, readArgs.Offset, readArgs.BytesTransferred))
+            {
+                return true;
+            }
+
+            this.close(readArgs);
+            return false;
         }
 
         /// <summary>
         /// Returns false when a header does not resolve.
         /// </summary>
-        internal bool Read(Socket socket, byte[] buffer, int offset, int count, Action<DataReceivedEventArgs> handOn)
+        private bool Read(Socket socket, byte[] buffer, int offset, int count)
         {
             while (count > 0)
             {
