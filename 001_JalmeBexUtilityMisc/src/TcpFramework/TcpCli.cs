@@ -73,7 +73,7 @@ namespace JalmeBex.Utility.Misc.TcpFramework
                 return SocketError.NotConnected;
             }
 
-            return PackageReader.SendAsync(client, data, e => this.Raise(this.DataSent, e));
+            return PackageReader.SendAsync(client, data, e => PackageReader.Raise(this, this.DataSent, e));
         }
 
         private void EndConnect(IAsyncResult ar)
@@ -94,7 +94,7 @@ namespace JalmeBex.Utility.Misc.TcpFramework
                 return;
             }
 
-            this.Raise(this.Connected, new NetEventArgs(client, error));
+            PackageReader.Raise(this, this.Connected, new NetEventArgs(client, error));
             if (error != SocketError.Success)
             {
                 return;
@@ -103,7 +103,7 @@ namespace JalmeBex.Utility.Misc.TcpFramework
             SocketAsyncEventArgs readArgs = new SocketAsyncEventArgs();
             readArgs.SetBuffer(new byte[this.receiveBufferSize], 0, this.receiveBufferSize);
             readArgs.AcceptSocket = client;
-            readArgs.UserToken = new PackageReader(this.dataResolver, e => this.Raise(this.DataReceived, e), this.CloseSocket);
+            readArgs.UserToken = new PackageReader(this.dataResolver, e => PackageReader.Raise(this, this.DataReceived, e), this.CloseSocket);
             readArgs.Completed += PackageReader.ReceiveCompleted;
             PackageReader.StartReceive(readArgs);
         }
@@ -123,25 +123,10 @@ namespace JalmeBex.Utility.Misc.TcpFramework
 
             if (isCurrent)
             {
-                this.Raise(this.Disconnected, new NetEventArgs(client, readArgs.SocketError));
+                PackageReader.Raise(this, this.Disconnected, new NetEventArgs(client, readArgs.SocketError));
             }
             client.Close();
             readArgs.Dispose();
-        }
-
-        private void Raise<T>(EventHandler<T> handler, T e) where T : EventArgs
-        {
-            try
-            {
-                if (handler != null)
-                {
-                    handler(this, e);
-                }
-            }
-            catch (Exception ex)
-            {
-                logger.Error("事件处理异常", ex);
-            }
         }
     }
 }

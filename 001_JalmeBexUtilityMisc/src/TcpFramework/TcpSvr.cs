@@ -159,7 +159,7 @@ namespace JalmeBex.Utility.Misc.TcpFramework
                 return SocketError.NotConnected;
             }
 
-            return PackageReader.SendAsync(client, data, e => this.Raise(this.DataSent, e));
+            return PackageReader.SendAsync(client, data, e => PackageReader.Raise(this, this.DataSent, e));
         }
 
         private void StartAccept(SocketAsyncEventArgs acceptArgs)
@@ -191,18 +191,18 @@ namespace JalmeBex.Utility.Misc.TcpFramework
 
             if (this.readPool.Count == 0)
             {
-                this.Raise(this.ServerFull, new NetEventArgs(client));
+                PackageReader.Raise(this, this.ServerFull, new NetEventArgs(client));
                 client.Close();
                 return;
             }
 
             SocketAsyncEventArgs readArgs = this.readPool.Pop();
             readArgs.AcceptSocket = client;
-            readArgs.UserToken = new PackageReader(this.dataResolver, e => this.Raise(this.DataReceived, e), this.CloseClientSocket);
+            readArgs.UserToken = new PackageReader(this.dataResolver, e => PackageReader.Raise(this, this.DataReceived, e), this.CloseClientSocket);
 
             NetEventArgs args = new NetEventArgs(client);
             this.clients[args.ClientHandle] = client;
-            this.Raise(this.ClientConnected, args);
+            PackageReader.Raise(this, this.ClientConnected, args);
             PackageReader.StartReceive(readArgs);
         }
 
@@ -211,24 +211,9 @@ namespace JalmeBex.Utility.Misc.TcpFramework
             Socket client = readArgs.AcceptSocket;
             NetEventArgs args = new NetEventArgs(client);
             this.clients.TryRemove(args.ClientHandle, out client);
-            this.Raise(this.ClientClosed, args);
+            PackageReader.Raise(this, this.ClientClosed, args);
             args.ClientSocket.Close();
             this.readPool.Push(readArgs);
-        }
-
-        private void Raise<T>(EventHandler<T> handler, T e) where T : EventArgs
-        {
-            try
-            {
-                if (handler != null)
-                {
-                    handler(this, e);
-                }
-            }
-            catch (Exception ex)
-            {
-                logger.Error("事件处理异常", ex);
-            }
         }
     }
 
@@ -353,6 +338,24 @@ namespace JalmeBex.Utility.Misc.TcpFramework
             }
 
             return true;
+        }
+
+        /// <summary>
+        /// Raises an event of sender; a handler's exception is logged, not passed to the socket callback.
+        /// </summary>
+        internal static void Raise<T>(object sender, EventHandler<T> handler, T e) where T : EventArgs
+        {
+            try
+            {
+                if (handler != null)
+                {
+                    handler(sender, e);
+                }
+            }
+            catch (Exception ex)
+            {
+                logger.Error("事件处理异常", ex);
+            }
         }
 
         internal static SocketError SendAsync(Socket socket, byte[] data, Action<DataSentEventArgs> sent)
