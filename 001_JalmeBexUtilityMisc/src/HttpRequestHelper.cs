@@ -36,6 +36,7 @@ namespace JalmeBex.Utility.Misc
             Stream writer = requestHelper.GetRequestStream();
             writer.Write(postData, 0, postData.Length);
             writer.Close();
+            requestHelper.GetResponse().Close();
         }
 
         public static void WriteResponse<Item>(HttpResponse pageResponse, Item item)

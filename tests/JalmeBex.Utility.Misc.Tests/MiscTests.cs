@@ -51,6 +51,38 @@ namespace JalmeBex.Utility.Misc.Tests
         }
 
         [Fact]
+        public void PostData2CompletesEachRequestSoLaterOnesToTheHostGoThrough()
+        {
+            int port = FreePort();
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", port));
+                listener.Start();
+                var bodies = new System.Collections.Concurrent.ConcurrentQueue<string>();
+                Task.Run(() =>
+                {
+                    for (int i = 0; i < 3; i++)
+                    {
+                        HttpListenerContext context = listener.GetContext();
+                        bodies.Enqueue(new StreamReader(context.Request.InputStream).ReadToEnd());
+                        context.Response.Close();
+                    }
+                });
+
+                // the connections per host are limited (2): a request left open blocks the third
+                Task client = Task.Run(() =>
+                {
+                    for (int i = 0; i < 3; i++)
+                    {
+                        HttpRequestHelper.PostData2(string.Format("http://127.0.0.1:{0}/event", port), "<e" + i + "/>");
+                    }
+                });
+                Assert.True(client.Wait(10000));
+                Assert.Equal(new[] { "<e0/>", "<e1/>", "<e2/>" }, bodies);
+            }
+        }
+
+        [Fact]
         public void XmlHelperRoundTripsTheXmlModels()
         {
             var command = new StructureCommand<LicenseBase>

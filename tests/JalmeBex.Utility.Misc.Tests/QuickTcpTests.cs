@@ -35,7 +35,12 @@ namespace JalmeBex.Utility.Misc.Tests
                 return data.Skip(startIndex).Take(length).Reverse().ToArray();
             }
 
-            public void SetServiceInstance(QuickTcpService tcpService) { }
+            public QuickTcpService Service;
+
+            public void SetServiceInstance(QuickTcpService tcpService)
+            {
+                Service = tcpService;
+            }
 
             public void Dispose() { }
         }
@@ -106,7 +111,8 @@ namespace JalmeBex.Utility.Misc.Tests
                 byte[] raw = Enumerable.Range(1, 32).Select(i => (byte)i).ToArray();
                 Assert.Equal(raw.Reverse(), client.SendRawMsg(raw));
 
-                svc.PublishEvent("test", 3, "<event/>");
+                // the handler publishes through the service it was handed
+                handler.Service.PublishEvent("test", 3, "<event/>");
                 string received;
                 Assert.True(xmlEvents.TryTake(out received, Wait));
                 Assert.Equal("3<event/>", received);
@@ -120,6 +126,33 @@ namespace JalmeBex.Utility.Misc.Tests
 
                 svc.Stop();
                 Assert.True(Reaches(statuses, QuickTcpClientStatus.Disconnected));
+            }
+            finally
+            {
+                client.Disconnect();
+                svc.Stop();
+            }
+        }
+
+        [Fact]
+        public void RequestsFromSeveralThreadsEachGetTheirOwnReply()
+        {
+            int port;
+            var svc = StartServer(new SvrHandler(), null, out port);
+            var statuses = new BlockingCollection<QuickTcpClientStatus>();
+            var client = Connect(port, null, statuses);
+            try
+            {
+                Assert.True(Reaches(statuses, QuickTcpClientStatus.Connected));
+                var answered = new ConcurrentBag<string>();
+                var threads = Enumerable.Range(1, 16).Select(t => new System.Threading.Thread(() =>
+                {
+                    for (int i = 0; i < 5; i++)
+                        answered.Add(client.SendXmlMsg(t, "<n>" + i + "</n>") == "<reply code=\"" + t + "\"><n>" + i + "</n></reply>" ? "own" : "other");
+                })).ToList();
+                threads.ForEach(thread => thread.Start());
+                threads.ForEach(thread => thread.Join());
+                Assert.Equal(Enumerable.Repeat("own", 80), answered);
             }
             finally
             {

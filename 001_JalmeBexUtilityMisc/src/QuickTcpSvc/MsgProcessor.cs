@@ -74,6 +74,7 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
             this.rand = new Random();
 
             this.SvcProvider = svcProvider;
+            svcProvider.SetServiceInstance(this);
 
             if (keys == null)
             {

@@ -126,7 +126,7 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
 
                 logger.DebugFormat("开始发送指令：{0}({1}), 参数：{2}", xmlType, seq, xmlMsg);
                 SyncComuni sync = new SyncComuni();
-                reqeustMap.Add(seq, sync);
+                lock (reqeustMap) reqeustMap.Add(seq, sync);
                 PackAndSend(QuickTcpMsgType.XmlMsg, buf, seq);
                 bool gotSignal = sync.ResetEvent.WaitOne(timeout);
 
@@ -145,7 +145,7 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
             }
             finally
             {
-                reqeustMap.Remove(seq);
+                lock (reqeustMap) reqeustMap.Remove(seq);
             }
         }
 
@@ -161,7 +161,7 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
             {
                 logger.DebugFormat("开始发送rawMsg消息, Seq:{0}", seq);
                 SyncComuni sync = new SyncComuni();
-                reqeustMap.Add(seq, sync);
+                lock (reqeustMap) reqeustMap.Add(seq, sync);
                 PackAndSend(QuickTcpMsgType.RawMsg, rawMsg, seq);
                 bool gotSignal = sync.ResetEvent.WaitOne(timeout);
                 
@@ -180,7 +180,7 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
             }
             finally
             {
-                reqeustMap.Remove(seq);
+                lock (reqeustMap) reqeustMap.Remove(seq);
             }
         }
 
@@ -370,7 +370,8 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
             {
                 //获取死等的同步对象．
                 SyncComuni internalSync;
-                if (reqeustMap.TryGetValue(seq, out internalSync))
+                lock (reqeustMap) reqeustMap.TryGetValue(seq, out internalSync);
+                if (internalSync != null)
                 {
                     //后面是4字节请求类型, 需要跳过
                     internalSync.ResponseXml = BytesToString(data, startIndex + CMD_MSG_OFFSET, dataLength - CMD_MSG_OFFSET);                                          
@@ -393,7 +394,8 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
             {
                 //获取死等的同步对象．
                 SyncComuni internalSync;
-                if (reqeustMap.TryGetValue(seq, out internalSync))
+                lock (reqeustMap) reqeustMap.TryGetValue(seq, out internalSync);
+                if (internalSync != null)
                 {
                     internalSync.ResponseData = new byte[dataLength];
                     Buffer.BlockCopy(data, startIndex, internalSync.ResponseData, 0, dataLength);
