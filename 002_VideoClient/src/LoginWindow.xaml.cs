@@ -23,8 +23,8 @@ namespace VideoClient
         /// Every completed URL is checked with Contains against the callback prefix. Any URL
         /// containing it is treated as the login result.
         /// </summary>
-        private const string LoginPageUrl = "https://api.videoservice.example/service/desktop/miauth";
-        private const string LoginCallbackUrl = "https://api.videoservice.example/service/desktop/miauthcallback?code=";
+        private static readonly string LoginPageUrl = ConfigurationManager.AppSettings["TalvaVoService"] + "miauth";
+        private static readonly string LoginCallbackUrl = ConfigurationManager.AppSettings["TalvaVoService"] + "miauthcallback?code=";
 
         public LoginWindow()
         {
@@ -72,7 +72,7 @@ namespace VideoClient
                 TalvaVoResponse<GetVersionInfo> versionResponse = new TalvaVoResponse<GetVersionInfo>();
                 // If the request fails, the method returns quietly and login goes on with the
                 // current version.
-                if (HttpHelper.TryRequest("https://api.videoservice.example/service/desktop/update", out versionResponse))
+                if (HttpHelper.TryRequest(ConfigurationManager.AppSettings["TalvaVoService"] + "update", out versionResponse))
                 {
                     version = versionResponse.Result.Version;
                 }
