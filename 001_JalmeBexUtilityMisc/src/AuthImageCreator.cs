@@ -83,6 +83,8 @@ namespace JalmeBex.Utility.Misc
                     SolidBrush brush = new SolidBrush(this.GetControllableColor(colorBase: CHAR_BASE_COLOR));
                     //画字符
                     g.DrawString(code.Substring(i, 1), font, brush, dx * i, 0);
+                    brush.Dispose();
+                    font.Dispose();
                     g.ResetTransform();
                 }//end for
 
@@ -98,12 +100,17 @@ namespace JalmeBex.Utility.Misc
                 {
                     Pen pen = new Pen(this.GetControllableColor(colorBase: NOISE_LINE_BASE_COLOR), 2f);
                     g.DrawLine(pen, rand.Next(imageWidth), rand.Next(imageHeight), rand.Next(imageWidth), rand.Next(imageHeight));
+                    pen.Dispose();
                 }
 
-                g.DrawRectangle(new Pen(Color.Black, 2f), 0, 0, image.Width - 1, image.Height - 1);
+                using (Pen border = new Pen(Color.Black, 2f))
+                {
+                    g.DrawRectangle(border, 0, 0, image.Width - 1, image.Height - 1);
+                }
 
                 MemoryStream ms = new MemoryStream();
                 image.Save(ms, ImageFormat.Jpeg);
+                ms.Position = 0;
 
                 return ms;
             }

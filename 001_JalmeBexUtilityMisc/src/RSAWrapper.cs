@@ -78,7 +78,7 @@ namespace JalmeBex.Utility.Misc
         public byte[] HashAndSignBytes(string stringToSign)
         {
             // Convert the data to sign from a string to a byte array.
-            byte[] dataToSign = Encoding.ASCII.GetBytes(stringToSign);
+            byte[] dataToSign = Encoding.UTF8.GetBytes(stringToSign);
 
             // Sign the data, using SHA1 as the hashing algorithm.
             try
@@ -99,7 +99,7 @@ namespace JalmeBex.Utility.Misc
         public bool VerifySignature(string textToVerify, string signature)
         {
             // Convert the data that was hashed from a string to a byte array.
-            byte[] dataToVerify = Encoding.ASCII.GetBytes(textToVerify);
+            byte[] dataToVerify = Encoding.UTF8.GetBytes(textToVerify);
 
             // Convert the signature from a Base64 string to a byte array.
             byte[] signedData = Convert.FromBase64String(signature);

@@ -171,8 +171,8 @@ namespace JalmeBex.Utility.Misc
                         }
                     }
                 }
-                ManagementObjectCollectionCPU = null;
-                ManagementClassCPU = null;
+                ManagementObjectCollectionCPU.Dispose();
+                ManagementClassCPU.Dispose();
                 return list.ToArray();
             }
             catch
@@ -267,6 +267,7 @@ namespace JalmeBex.Utility.Misc
                             if (!String.IsNullOrEmpty(fMacAddress))
                                 list.Add(fMacAddress);
                         }
+                        fkey.Close();
                     }
                 }
             }

@@ -30,6 +30,34 @@ namespace JalmeBex.Utility.Misc.Tests
         }
 
         [Fact]
+        public void PrioritizedQueuesServeSeveralThreadsAtOnce()
+        {
+            // the low queue is never empty, so Dequeue must always find an item
+            var queues = new PrioritizedQueues<string>(2, 0);
+            for (int i = 0; i < 10; i++)
+            {
+                queues.Enqueue(1, "low");
+            }
+            Action consume = () =>
+            {
+                for (int i = 0; i < 300000; i++)
+                {
+                    queues.Enqueue(0, "high");
+                    Assert.NotNull(queues.Dequeue());
+                }
+            };
+            var consumers = new[] { System.Threading.Tasks.Task.Run(consume), System.Threading.Tasks.Task.Run(consume) };
+            string head;
+            while (!consumers.All(c => c.IsCompleted))
+            {
+                queues.Peek(out head);
+                Assert.NotNull(queues.Dequeue());
+                queues.Enqueue(1, "low");
+            }
+            System.Threading.Tasks.Task.WaitAll(consumers);
+        }
+
+        [Fact]
         public void PrioritizedQueuesRejectAPriorityOutOfRange()
         {
             var queues = new PrioritizedQueues<int>(2, 0);

@@ -21,6 +21,7 @@ namespace JalmeBex.Utility.Misc.Tests
             string signature = owner.HashAndSign("licence text");
             Assert.True(peer.VerifySignature("licence text", signature));
             Assert.False(peer.VerifySignature("licence text!", signature));
+            Assert.False(peer.VerifySignature("???", owner.HashAndSign("摄像头")));
 
             // longer than one 117-byte block
             string plain = new string('x', 300);

@@ -24,8 +24,9 @@ namespace JalmeBex.Utility.Misc.Tests
             Assert.Equal(new[] { 1, 15 }, monthly.DaysOfMonth);
             Assert.Equal(MonthsOfTheYear.January, monthly.MonthsOfYear);
 
-            var dow = (MonthlyDOWTrigger)new MonthlyDOWScheduleSetting { StartTime = Start, DaysOfWeek = DaysOfTheWeek.Sunday, MonthsOfYear = MonthsOfTheYear.AllMonths }.GetTrigger();
+            var dow = (MonthlyDOWTrigger)new MonthlyDOWScheduleSetting { StartTime = Start, DaysOfWeek = DaysOfTheWeek.Sunday, WeeksOfMonth = WhichWeek.SecondWeek, MonthsOfYear = MonthsOfTheYear.AllMonths }.GetTrigger();
             Assert.Equal(DaysOfTheWeek.Sunday, dow.DaysOfWeek);
+            Assert.Equal(WhichWeek.SecondWeek, dow.WeeksOfMonth);
 
             var once = (TimeTrigger)new RunOnceSetting { StartTime = Start }.GetTrigger();
             Assert.Equal(Start, once.StartBoundary);

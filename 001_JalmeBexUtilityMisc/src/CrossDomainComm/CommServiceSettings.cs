@@ -7,7 +7,7 @@ namespace JalmeBex.Utility.Misc.CrossDomainComm
     {
         public CommServiceSettings()
         {
-            Security = SecurityMode.None;
+            Security = SecurityMode.Transport;
             CloseTimeout = new TimeSpan(0, 10, 00);
             OpenTimeout = new TimeSpan(0, 5, 00);
             ReceiveTimeout = TimeSpan.MaxValue;

@@ -36,12 +36,12 @@ namespace JalmeBex.Utility.Misc.CrossDomainComm
             try
             {
                 ICommCallback callback = OperationContext.Current.GetCallbackChannel<ICommCallback>();
+                callbackListLock.AcquireWriterLock(1000);
                 if (!callbackList.Contains(callback))
                 {
-                    callbackListLock.AcquireWriterLock(1000);
                     callbackList.Add(callback);
-                    callbackListLock.ReleaseWriterLock();
                 }
+                callbackListLock.ReleaseWriterLock();
             }
             catch (Exception ex)
             {

@@ -81,7 +81,7 @@ namespace JalmeBex.Utility.Misc.CrossDomainComm
                 case WcfChannelType.Tcp:
                     NetTcpBinding tcpBinding = new NetTcpBinding();
                     tcpBinding.MaxReceivedMessageSize = setting.MaxReceivedMessageSize;
-                    tcpBinding.Security.Mode = System.ServiceModel.SecurityMode.None;
+                    tcpBinding.Security.Mode = setting.Security;
                     tcpBinding.ReaderQuotas = defaultReaderQuotas;
                     OptionalReliableSession s = new OptionalReliableSession();
                     s.Enabled = setting.ReliableSessionEnabled;

@@ -8,7 +8,7 @@ namespace JalmeBex.Utility.Misc.CrossDomainCommClient
     {
         public CommConnectionSetting()
         {
-            Security = SecurityMode.None;
+            Security = SecurityMode.Transport;
             CloseTimeout = new TimeSpan(0, 10, 00);
             OpenTimeout = new TimeSpan(0, 5, 00);
             ReceiveTimeout = TimeSpan.MaxValue;
@@ -79,7 +79,7 @@ namespace JalmeBex.Utility.Misc.CrossDomainCommClient
                         MaxReceivedMessageSize = setting.MaxReceivedMessageSize,
                         Security =
                         {
-                            Mode = SecurityMode.None
+                            Mode = setting.Security
                         },
                         ReaderQuotas = readerQuotas,
                         ReliableSession = new OptionalReliableSession()

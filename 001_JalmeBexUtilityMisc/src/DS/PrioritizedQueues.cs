@@ -183,12 +183,15 @@ namespace JalmeBex.Utility.Misc.DS
             for (Int32 priority = 0; priority < QueueCount; priority++)
             {
                 List<ITEM> queueItem = (List<ITEM>)queues[priority];
-                if (queueItem.Count == 0)
+                lock (queueItem)
                 {
-                    continue;
-                }
+                    if (queueItem.Count == 0)
+                    {
+                        continue;
+                    }
 
-                return Dequeue(priority);
+                    return Dequeue(priority);
+                }
             }
 
             return default(ITEM);
@@ -204,10 +207,13 @@ namespace JalmeBex.Utility.Misc.DS
             for (Int32 priority = 0; priority < QueueCount; priority++)
             {
                 List<ITEM> queueItem = (List<ITEM>)queues[priority];
-                if (queueItem.Count > 0)
+                lock (queueItem)
                 {
-                    result = queueItem[0];
-                    return priority;
+                    if (queueItem.Count > 0)
+                    {
+                        result = queueItem[0];
+                        return priority;
+                    }
                 }
             }
 

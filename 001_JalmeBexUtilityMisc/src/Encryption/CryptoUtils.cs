@@ -58,12 +58,20 @@ namespace JalmeBex.Utility.Misc.Encryption
             {
                 int encryptedSize = CryptoUtils.CalcAes128_EcbSize(length);
                 byte[] encryptedBytes = new byte[encryptedSize];
-                IntPtr objPtr = Marshal.UnsafeAddrOfPinnedArrayElement(plainBytes, startOffset);
-                int retCode = CryptoUtils.Aes128_EcbEncode(key, objPtr, length, encryptedBytes, encryptedSize);
-                if (retCode != 0)
-                    return null;
+                GCHandle pin = GCHandle.Alloc(plainBytes, GCHandleType.Pinned);
+                try
+                {
+                    IntPtr objPtr = Marshal.UnsafeAddrOfPinnedArrayElement(plainBytes, startOffset);
+                    int retCode = CryptoUtils.Aes128_EcbEncode(key, objPtr, length, encryptedBytes, encryptedSize);
+                    if (retCode != 0)
+                        return null;
 
-                return encryptedBytes;
+                    return encryptedBytes;
+                }
+                finally
+                {
+                    pin.Free();
+                }
             }
             else
                 return null;
@@ -76,10 +84,20 @@ namespace JalmeBex.Utility.Misc.Encryption
                 int encryptedSize = CryptoUtils.CalcAes128_EcbSize(srcLen);
                 if (encryptedSize + destOffset <= dest.Length)
                 {
-                    IntPtr srcPtr = Marshal.UnsafeAddrOfPinnedArrayElement(src, srcOffset);
-                    IntPtr destPtr = Marshal.UnsafeAddrOfPinnedArrayElement(dest, destOffset);
-                    int retCode = CryptoUtils.Aes128_EcbEncode(key, srcPtr, srcLen, destPtr, encryptedSize);
-                    return (retCode == 0);
+                    GCHandle srcPin = GCHandle.Alloc(src, GCHandleType.Pinned);
+                    GCHandle destPin = GCHandle.Alloc(dest, GCHandleType.Pinned);
+                    try
+                    {
+                        IntPtr srcPtr = Marshal.UnsafeAddrOfPinnedArrayElement(src, srcOffset);
+                        IntPtr destPtr = Marshal.UnsafeAddrOfPinnedArrayElement(dest, destOffset);
+                        int retCode = CryptoUtils.Aes128_EcbEncode(key, srcPtr, srcLen, destPtr, encryptedSize);
+                        return (retCode == 0);
+                    }
+                    finally
+                    {
+                        srcPin.Free();
+                        destPin.Free();
+                    }
                 }
             }
 
@@ -88,9 +106,18 @@ namespace JalmeBex.Utility.Misc.Encryption
 
         public static Byte[] AesDecrypt(Byte[] data, Int32 startOffset, Int32 dataSize, Byte[] key)
         {
-            IntPtr buffPtr = Marshal.UnsafeAddrOfPinnedArrayElement(data, startOffset);
+            GCHandle pin = GCHandle.Alloc(data, GCHandleType.Pinned);
             Byte[] dest = new Byte[dataSize];
-            Int32 retCode = CryptoUtils.Aes128_EcbDecode(key, buffPtr, dataSize, dest, dest.Length);
+            Int32 retCode;
+            try
+            {
+                IntPtr buffPtr = Marshal.UnsafeAddrOfPinnedArrayElement(data, startOffset);
+                retCode = CryptoUtils.Aes128_EcbDecode(key, buffPtr, dataSize, dest, dest.Length);
+            }
+            finally
+            {
+                pin.Free();
+            }
 
             if (retCode != 0)
                 return null;

@@ -311,8 +311,15 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
                         
                         logger.DebugFormat("向客户端{0}推送事件:{1}, 来源{2}", clientHandle, eventInfo.EvtXmlType, eventInfo.Source);
                         
-                        int seed = Interlocked.Decrement(ref this.seqSeed);
-                        this.PackAndSend(clientHandle, client, msgType, eventData, seed);
+                        try
+                        {
+                            int seed = Interlocked.Decrement(ref this.seqSeed);
+                            this.PackAndSend(clientHandle, client, msgType, eventData, seed);
+                        }
+                        catch (Exception ex)
+                        {
+                            logger.Error("向客户端推送事件异常:" + clientHandle, ex);
+                        }
                     });
 
                     registryLock.ReleaseReaderLock();
@@ -412,7 +419,7 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
                 {
                     if (this.KeyList.Count > 0)
                     {
-                        keyIdx = this.rand.Next(this.KeyList.Count);
+                        lock (this.rand) keyIdx = this.rand.Next(this.KeyList.Count);
                         byte[] key = this.KeyList[keyIdx];
                         byte[] encryptedData = CryptoUtils.AesEncrypt(dataToSend, key);
 
@@ -510,8 +517,19 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
 
         protected void tcpServer_DataReceived(object sender, DataReceivedEventArgs e)
         {
-            ClientInfo info;
-            if (this.clientRegistry.TryGetValue(e.ClientHandle, out info))
+            ClientInfo info = null;
+            try
+            {
+                registryLock.AcquireReaderLock(QuickTcpService.ReaderLockTimeout);
+                this.clientRegistry.TryGetValue(e.ClientHandle, out info);
+                registryLock.ReleaseReaderLock();
+            }
+            catch (System.ApplicationException ex)
+            {
+                logger.Warn("接收数据时获取读锁超时", ex);
+            }
+
+            if (info != null)
             {
                 byte[] targetBuffer;
                 int targetStart, targetLen;
@@ -569,7 +587,7 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
 
                 if (this.KeyList.Count == 0)
                 {
-                    if (keyIdx > 0)
+                    if (keyIdx >= 0)
                     {
                         this.SendNoneDataPackage(e.ClientHandle, info, QuickTcpMsgType.InvalidMsg, callSeq);
                         return;
@@ -598,6 +616,9 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
                                 this.SendNoneDataPackage(e.ClientHandle, info, QuickTcpMsgType.InvalidMsg, callSeq);
                                 return;
                             }
+
+                            targetStart += 36;
+                            targetLen -= 36;
                         }
                     }
                     else
@@ -608,6 +629,9 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
                             this.SendNoneDataPackage(e.ClientHandle, info, QuickTcpMsgType.InvalidMsg, callSeq);
                             return;
                         }
+
+                        targetStart += 36;
+                        targetLen -= 36;
                     }
                 }
 

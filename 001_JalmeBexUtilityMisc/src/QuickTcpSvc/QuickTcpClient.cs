@@ -280,7 +280,7 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
 
             if (KeyList.Count == 0)
             {
-                if (keyIdx > 0)
+                if (keyIdx >= 0)
                 {
                     logger.Warn("没有配置加密通道, 不应该收到加密的消息");
                     return;
@@ -537,7 +537,7 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
         {
             int waitTime = 2;      
             //根据重试次数, 工作时间增加等待时间, 并用随机数模擬雪崩
-            waitTime = Math.Min(waitTime << reconnectTimes + rand.Next(10) - 5, 2);
+            waitTime = Math.Max((waitTime << Math.Min(reconnectTimes, 5)) + rand.Next(10) - 5, 2);
             Task.Factory.StartNew(() =>
                 {
                     Thread.Sleep(waitTime * 1000);

@@ -30,6 +30,6 @@ namespace JalmeBex.Utility.Misc.Schedule
         public MonthsOfTheYear MonthsOfYear { get; set; }
 
 
-        private WhichWeek WeeksOfMonth { get; set; }
+        public WhichWeek WeeksOfMonth { get; set; }
     }
 }

@@ -58,7 +58,7 @@ namespace JalmeBex.Utility.Misc.Schedule
             {
                 throw new ArgumentException("指定运行程序不存在：" + setting.ExecFilePath);
             }
-            ExecAction action = new ExecAction(setting.ExecFilePath, setting.ExecArguments, setting.Folder);
+            ExecAction action = new ExecAction(setting.ExecFilePath, setting.ExecArguments, System.IO.Path.GetDirectoryName(setting.ExecFilePath));
             tskDef.Actions.Add(action);
             tskDef.Settings.Enabled = setting.Enabled;
 
@@ -150,11 +150,11 @@ namespace JalmeBex.Utility.Misc.Schedule
             {
                 // Changing Enabled only alters the loaded copy; re-registering the definition
                 // writes it back.
-                folder.RegisterTaskDefinition(null, task.Definition);
+                folder.RegisterTaskDefinition(taskName, task.Definition);
             }
-            catch
+            catch (Exception ex)
             {
-                // do nothing.
+                throw new InvalidOperationException("更新任务状态失败：" + taskName, ex);
             }
         }
 
