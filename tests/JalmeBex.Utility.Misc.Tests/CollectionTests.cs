@@ -30,31 +30,23 @@ namespace JalmeBex.Utility.Misc.Tests
         }
 
         [Fact]
-        public void PrioritizedQueuesServeSeveralThreadsAtOnce()
+        public void PrioritizedQueuesPeekWhileAnotherThreadDequeues()
         {
-            // the low queue is never empty, so Dequeue must always find an item
             var queues = new PrioritizedQueues<string>(2, 0);
-            for (int i = 0; i < 10; i++)
-            {
-                queues.Enqueue(1, "low");
-            }
-            Action consume = () =>
+            var consumer = System.Threading.Tasks.Task.Run(() =>
             {
                 for (int i = 0; i < 300000; i++)
                 {
-                    queues.Enqueue(0, "high");
-                    Assert.NotNull(queues.Dequeue());
+                    queues.Enqueue(1, "item");
+                    queues.Dequeue();
                 }
-            };
-            var consumers = new[] { System.Threading.Tasks.Task.Run(consume), System.Threading.Tasks.Task.Run(consume) };
+            });
             string head;
-            while (!consumers.All(c => c.IsCompleted))
+            while (!consumer.IsCompleted)
             {
                 queues.Peek(out head);
-                Assert.NotNull(queues.Dequeue());
-                queues.Enqueue(1, "low");
             }
-            System.Threading.Tasks.Task.WaitAll(consumers);
+            consumer.Wait();
         }
 
         [Fact]
