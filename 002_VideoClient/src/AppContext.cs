@@ -200,10 +200,15 @@ namespace VideoClient
                         }
                         var deviceList = DataAccessor.GetAllDevices();
                         // The device list has arrived, so the delayed progress dialog is no longer
-                        // wanted. Stopping the timer here keeps it from opening the dialog later,
-                        // and unhooking the handler keeps a restarted timer from calling it again.
-                        loadingTimer.Stop();
-                        loadingTimer.Tick -= loadingTimer_Tick;
+                        // wanted. Stopping the timer on the UI thread, where its tick runs, keeps it
+                        // from opening the dialog later (a tick already showing it has set
+                        // processingMsgBox, which is closed below), and unhooking the handler
+                        // keeps a restarted timer from calling it again.
+                        Dispatcher.Invoke(new Action(() =>
+                        {
+                            loadingTimer.Stop();
+                            loadingTimer.Tick -= loadingTimer_Tick;
+                        }));
                         CloseProgressWindow();
                         if (deviceList == null)
                         {
@@ -236,6 +241,14 @@ namespace VideoClient
                     catch (Exception ex)
                     {
                         logger.ErrorFormat("加载摄像头列表异常，异常信息:{0}", ex);
+                        // As when the list could not be fetched: no dialog stays open and
+                        // listeners waiting on InitComplete are not left hanging.
+                        loadingTimer.Stop();
+                        CloseProgressWindow();
+                        if (initComplete != null)
+                        {
+                            initComplete(this);
+                        }
                     }
                 });
             }
@@ -718,7 +731,8 @@ namespace VideoClient
         {
             Task.Factory.StartNew(()=>
             {
-                foreach (var item in IPCameraList)
+                // A copy, since a refresh may add cameras on the UI thread meanwhile.
+                foreach (var item in IPCameraList.ToList())
                 {
                     ConnectionPassword conPass = DataAccessor.GetConnectionPassword(item.ID, null);
                     if (conPass == null)
@@ -839,7 +853,7 @@ namespace VideoClient
                 try
                 {
                     logger.InfoFormat("定时刷新加载打开摄像头图片-开始, 当前时间为：{0}", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss:fff"));
-                    foreach (var item in IPCameraList)
+                    foreach (var item in IPCameraList.ToList())
                     {
                         // Only cameras with video open have a live handle in PIMIhandle to capture
                         // from.

@@ -161,6 +161,16 @@ namespace VideoClient.Tests
             Assert.Equal(0, mgr.StopVoiceCall("dev-4"));
             LastMessage(4, out type);
             Assert.Equal((int)InteropConstants.ENUM_AVIOCTRL_MI.IOTYPE_USER_IPCAM_IMI_A2D_VOICECALL_HUNG_UP, type);
+
+            // A call still going when its channel closes does not stop the reopened channel calling.
+            Assert.Equal(0, mgr.StartVoiceCall("dev-4"));
+            Assert.Equal(0, mgr.CloseIPCameraChannel("dev-4"));
+            Assert.Equal(0, mgr.OpenIPCameraChannel(Config(4)));
+            Assert.Equal(0, mgr.SwitchVideoQuality("dev-4", VideoQualityEnum.HD));
+            Assert.Equal(0, mgr.StartVoiceCall("dev-4"));
+            LastMessage(4, out type);
+            Assert.Equal((int)InteropConstants.ENUM_AVIOCTRL_MSGTYPE.IOTYPE_USER_IPCAM_SPEAKERSTART, type);
+            Assert.Equal(0, mgr.StopVoiceCall("dev-4"));
         }
 
         [Fact]
@@ -173,6 +183,14 @@ namespace VideoClient.Tests
 
             Assert.Equal(1, mgr.OpenIPCameraChannel(Config(5, "wrong")));
             Assert.Equal(IPCameraChannelStatusEnum.Closed, mgr.TestChannelStatus("dev-5"));
+
+            // A failed open gives its session back: the stand-in has 32.
+            for (int i = 0; i < 40; i++)
+            {
+                Assert.Equal(1, mgr.OpenIPCameraChannel(Config(5, "wrong")));
+            }
+            Assert.Equal(0, mgr.OpenIPCameraChannel(Config(5)));
+            Assert.Equal(0, mgr.CloseIPCameraChannel("dev-5"));
         }
 
         [Fact]

@@ -40,6 +40,11 @@ namespace VideoClient.Tests
             {
                 OnPaint(new PaintEventArgs(g, ClientRectangle));
             }
+
+            public void PaintBackground(Graphics g, Rectangle clip)
+            {
+                OnPaintBackground(new PaintEventArgs(g, clip));
+            }
         }
 
         [Fact]
@@ -76,6 +81,20 @@ namespace VideoClient.Tests
                 Assert.False(closed);
                 form.ClickOn(form.CloseButton);
                 Assert.True(closed);
+            }
+        }
+
+        [Fact]
+        public void APartlyRepaintedFormKeepsItsBorderAtTheEdge()
+        {
+            using (var form = new TitleBarForm())
+            using (var bitmap = new Bitmap(form.Width, form.Height))
+            using (var g = Graphics.FromImage(bitmap))
+            {
+                form.PaintBackground(g, new Rectangle(100, 100, 20, 20));
+                Color border = ColorTranslator.FromHtml("#2e3034");
+                Assert.Equal(border.ToArgb(), bitmap.GetPixel(0, form.Height / 2).ToArgb());
+                Assert.NotEqual(border.ToArgb(), bitmap.GetPixel(100, 110).ToArgb());
             }
         }
 

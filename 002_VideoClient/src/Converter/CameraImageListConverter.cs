@@ -34,14 +34,16 @@ namespace VideoClient.Converter
                 fileOnDisk.Close();
                 MemoryStream memoryStream = new MemoryStream(binaryData);
                 bitmap = new System.Drawing.Bitmap(memoryStream);
-                memoryStream.Close();                
+                // The bitmap reads its stream until it is converted, so both are closed after.
+                ImageSource imageSource = ChangeBitmapToImageSource(bitmap);
+                bitmap.Dispose();
+                memoryStream.Close();
+                return imageSource;
             }
             catch (Exception)
             {                
                 return null;
             }
-
-            return ChangeBitmapToImageSource(bitmap);
         }
 
         /// <summary>

@@ -164,6 +164,8 @@ namespace VideoClient.IPCameraManager
                 ret = mediaChannel.Open(param);
                 if (ret != 0)
                 {
+                    // Open has already closed the session it got; the channel is not stored.
+                    mediaChannel.Release();
                     return ret;
                 }
 
@@ -190,6 +192,7 @@ namespace VideoClient.IPCameraManager
             {
                 ReleaseIPCameraChannel(mediaChannel);
                 cameraChannelMap.Remove(deviceID);
+                voiceList.Remove(deviceID);
                 return 0;
             }
             else

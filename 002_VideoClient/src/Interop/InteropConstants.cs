@@ -267,7 +267,7 @@ namespace VideoClient.Interop
         /// <param name="pbFlagLost"></param>
         /// <param name="nIOTCChannelID"></param>
         [DllImport("IOTCAPIs.dll", EntryPoint = "IOTC_Session_Read_Check_Lost", CallingConvention = CallingConvention.Cdecl)]
-        public static extern Int32 Tutk_IOTC_Session_Read_Check_Lost(Int32 nIOTCSessionID, String abBuf, Int32 nMaxBufSize, UInt32 nTimeout, out UInt16 pnPacketSN, String pbFlagLost, Byte nIOTCChannelID);
+        public static extern Int32 Tutk_IOTC_Session_Read_Check_Lost(Int32 nIOTCSessionID, [Out] Byte[] abBuf, Int32 nMaxBufSize, UInt32 nTimeout, out UInt16 pnPacketSN, out Byte pbFlagLost, Byte nIOTCChannelID);
 
         /// <summary>
         /// 用来读取对方端传过来是device的连接模式
@@ -284,7 +284,7 @@ namespace VideoClient.Interop
         /// <param name="psSessionInfo"></param>
         /// <returns></returns>
         [DllImport("IOTCAPIs.dll", EntryPoint = "IOTC_Session_Check_Ex", CallingConvention = CallingConvention.Cdecl)]
-        public static extern Int32 Tutk_IOTC_Session_Check_Ex(Int32 nIOTCSessionID, out st_SInfoEx psSessionInfo);
+        public static extern Int32 Tutk_IOTC_Session_Check_Ex(Int32 nIOTCSessionID, ref st_SInfoEx psSessionInfo);
 
         /// <summary>
         /// session的连接模式状态变化通知
@@ -325,7 +325,7 @@ namespace VideoClient.Interop
         /// <param name="nIOTCChannelID"></param>
         /// <returns></returns>
         [DllImport("IOTCAPIs.dll", EntryPoint = "IOTC_Session_Write", CallingConvention = CallingConvention.Cdecl)]
-        public static extern Int32 Tutk_IOTC_Session_Write(Int32 nIOTCSessionID, IntPtr cabBuf, Int32 nBufSize, Byte nIOTCChannelID);
+        public static extern Int32 Tutk_IOTC_Session_Write(Int32 nIOTCSessionID, Byte[] cabBuf, Int32 nBufSize, Byte nIOTCChannelID);
 
         /// <summary>
         /// 关掉一个IOTC session。
@@ -516,12 +516,12 @@ namespace VideoClient.Interop
         [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
         public struct st_ConnectOption
         {
-            Byte IsParallel;
+            public Byte IsParallel;
         }
 
         // 连接选项的设定,当需要加快速度连线时设定将此函数与IOTC_Connect_ByUID_Parallel组合使用
         [DllImport("IOTCAPIs.dll", EntryPoint = "IOTC_Set_Connection_Option", CallingConvention = CallingConvention.Cdecl)]
-        public static extern Int32 Tutk_IOTC_Set_Connection_Option(out st_ConnectOption S_ConnectOption);
+        public static extern Int32 Tutk_IOTC_Set_Connection_Option(ref st_ConnectOption S_ConnectOption);
 
 
         /// <summary>
@@ -577,14 +577,14 @@ namespace VideoClient.Interop
         public struct st_SearchDeviceInfo
         {
             [MarshalAsAttribute(UnmanagedType.ByValArray, SizeConst = 21)]
-            Byte[] UID;
+            public Byte[] UID;
             [MarshalAsAttribute(UnmanagedType.ByValArray, SizeConst = 16)]
-            Byte[] IP;
-            UInt16 port;
+            public Byte[] IP;
+            public UInt16 port;
             [MarshalAsAttribute(UnmanagedType.ByValArray, SizeConst = 132)]
-            Byte[] DeviceName;
-            Byte Reserved;
-            int nNew;
+            public Byte[] DeviceName;
+            public Byte Reserved;
+            public int nNew;
         }
 
 
@@ -597,11 +597,11 @@ namespace VideoClient.Interop
         public struct st_LanSearchInfo
         {
             [MarshalAsAttribute(UnmanagedType.ByValArray, SizeConst = 21)]
-            Byte[] UID;
+            public Byte[] UID;
             [MarshalAsAttribute(UnmanagedType.ByValArray, SizeConst = 16)]
-            Byte[] IP;
-            UInt16 port;
-            Byte Reserved;
+            public Byte[] IP;
+            public UInt16 port;
+            public Byte Reserved;
         }
 
         /// <summary>
@@ -631,25 +631,25 @@ namespace VideoClient.Interop
         [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
         public struct st_SInfoEx
         {
-            UInt32 size;
-            Byte Mode;
-            Byte CorD;
+            public UInt32 size;
+            public Byte Mode;
+            public Byte CorD;
             [MarshalAsAttribute(UnmanagedType.ByValArray, SizeConst = 21)]
-            Byte[] UID;
+            public Byte[] UID;
             [MarshalAsAttribute(UnmanagedType.ByValArray, SizeConst = 17)]
-            Byte[] RemoteIP;
-            UInt16 RemotePort;
-            UInt32 TX_Packetcount;
-            UInt32 RX_Packetcount;
-            UInt32 IOTCVersion;
-            UInt16 VID;
-            UInt16 PID;
-            UInt16 GID;
-            byte isSecure;
-            Byte LocalNatType;
-            Byte RemoteNatType;
-            Byte RelayType;
-            UInt32 NetState;
+            public Byte[] RemoteIP;
+            public UInt16 RemotePort;
+            public UInt32 TX_Packetcount;
+            public UInt32 RX_Packetcount;
+            public UInt32 IOTCVersion;
+            public UInt16 VID;
+            public UInt16 PID;
+            public UInt16 GID;
+            public byte isSecure;
+            public Byte LocalNatType;
+            public Byte RemoteNatType;
+            public Byte RelayType;
+            public UInt32 NetState;
         }
 
         #endregion
@@ -700,7 +700,7 @@ namespace VideoClient.Interop
         /// <param name="nIOCtrlDataSize">数组长度</param>
         /// <returns></returns>
         [DllImport("AVAPIs.dll", EntryPoint = "avSendIOCtrl", CallingConvention = CallingConvention.Cdecl)]
-        public static extern Int32 Tutk_avSendIOCtrl(Int32 nAVChannelID, Int32 nIOCtrlType, IntPtr cabIOCtrlData, Int32 nIOCtrlDataSize);
+        public static extern Int32 Tutk_avSendIOCtrl(Int32 nAVChannelID, Int32 nIOCtrlType, Byte[] cabIOCtrlData, Int32 nIOCtrlDataSize);
 
         /// <summary>
         /// AVClientStar之后，用来在client端接收server端传送过来的视频和音频祯数据流
@@ -810,7 +810,7 @@ namespace VideoClient.Interop
         /// <param name="nFrameInfoSize"></param>
         /// <returns></returns>
         [DllImport("AVAPIs.dll", EntryPoint = "avSendAudioData", CallingConvention = CallingConvention.Cdecl)]
-        public static extern Int32 Tutk_avSendAudioData(Int32 nAVChannelID, IntPtr cabAudioData, Int32 nAudioDataSize, IntPtr cabFrameInfo, Int32 nFrameInfoSize);
+        public static extern Int32 Tutk_avSendAudioData(Int32 nAVChannelID, Byte[] cabAudioData, Int32 nAudioDataSize, Byte[] cabFrameInfo, Int32 nFrameInfoSize);
 
         /// <summary>
         /// 清空AVClient内部收到的视频buffer
@@ -1027,7 +1027,7 @@ namespace VideoClient.Interop
         /// <param name="pData"></param>
         /// <param name="dataInfo"></param>
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-        public delegate void fMediaDecodedDataCB(Int32 pUserData, IntPtr pData, out IMIMediaDecodDataInfo dataInfo);	//视频拓频
+        public delegate void fMediaDecodedDataCB(Int32 pUserData, IntPtr pData, ref IMIMediaDecodDataInfo dataInfo);	//视频拓频
         #endregion
 
         #region VideoPlayerTutk part C style

@@ -12,6 +12,8 @@ namespace VideoClient.UserControls
     /// </summary>
     public partial class CameraImageListUserControl : UserControl, IDropHandler
     {
+        private static log4net.ILog logger = log4net.LogManager.GetLogger(typeof(CameraImageListUserControl));
+
         public CameraImageListUserControl()
         {
             InitializeComponent();
@@ -98,9 +100,9 @@ namespace VideoClient.UserControls
                     NotifyOnCameraSelected(objSelected as IPCameraViewModel);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-              
+                logger.Error("打开选中的摄像头异常", ex);
             }
   
         }

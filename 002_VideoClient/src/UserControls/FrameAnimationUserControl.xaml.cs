@@ -163,13 +163,17 @@ namespace VideoClient.UserControls
             if (status == AnimationStatusEnum.Started) return;
 
             // Status is set before loading. If the config cannot be read, the method returns early
-            // and the status stays Started.
+            // and the status goes back to Stopped, so Stop does nothing and Start tries again.
             status = AnimationStatusEnum.Started;
 
             if (!string.IsNullOrEmpty(FrameResource))
             {
                 FrameAnimation.FrameAnimationCfg frameAnimation = ReadFrameAnimation(FrameResource);
-                if (frameAnimation == null) return;
+                if (frameAnimation == null)
+                {
+                    status = AnimationStatusEnum.Stopped;
+                    return;
+                }
 
                 foreach (var animation in frameAnimation.FrameList)
                 {

@@ -36,10 +36,13 @@ namespace VideoClient.UserControls
         /// </summary>
         public void SetLayoutModeRadioButton(LayoutModeEnum layoutMode)
         {
-            // Single and any unlisted value leave the buttons unchanged; setting IsChecked here
-            // raises no Click, so no SetLayoutMode event follows.
+            // Any unlisted value leaves the buttons unchanged; setting IsChecked here raises no
+            // Click, so no SetLayoutMode event follows.
             switch (layoutMode)
             {
+                case LayoutModeEnum.Single:
+                    RadioButtonOne.IsChecked = true;
+                    break;
                 case LayoutModeEnum.Double:
                     RadioButtonTwo.IsChecked = true;
                     break;

@@ -830,6 +830,7 @@ namespace VideoClient.UserControls
                     }
                     else
                     {
+                        ipCamera.AudioStatus = isOpen ? AudioStatusEnum.Closed : AudioStatusEnum.Opened;
                         MessageBox.Show(AppConstants.GetMessage(ret), "提示");
                     }
 
@@ -1053,7 +1054,7 @@ namespace VideoClient.UserControls
             tlpCameraVideoList.Refresh();
             tlpCameraVideoList.SuspendLayout();
             VideoDataSource videDataSource = viewport.DataSource as VideoDataSource;
-            IPCameraViewModel selected = AppContext.Context.IPCameraList.FirstOrDefault(c => c.ID == videDataSource.DeviceID);
+            IPCameraViewModel selected = AppContext.Context.IPCameraList.FirstOrDefault(c => c.ID == videDataSource?.DeviceID);
             // A null maxmizedViewport is handled as leaving the maximized view. Timing is logged,
             // the mode panel and camera list come back, and audio is switched off.
             if (viewportLayoutUserControl.maxmizedViewport == null)
@@ -1072,7 +1073,7 @@ namespace VideoClient.UserControls
             {
                 // Entering single view starts the timer that WriteMaxPlayTime logs on restore.
                 maxPlayTime = System.DateTime.Now;
-                maxPlayInfo = "设备ID：" + videDataSource.DeviceID + "设备名称：" + videDataSource.Name;
+                maxPlayInfo = "设备ID：" + videDataSource?.DeviceID + "设备名称：" + videDataSource?.Name;
                 tlpCameraVideoList.RowStyles[0].SizeType = System.Windows.Forms.SizeType.Percent;
                 tlpCameraVideoList.RowStyles[0].Height = 100;
                 tlpCameraVideoList.RowStyles[1].SizeType = System.Windows.Forms.SizeType.Absolute;
@@ -1081,6 +1082,7 @@ namespace VideoClient.UserControls
                 tlpCameraVideoList.RowStyles[1].Height = 50;
                 if (viewport.DataSource == null)
                 {
+                    tlpCameraVideoList.ResumeLayout(true);
                     return;
                 }
                 panelPlaySetMode.Visible = false;

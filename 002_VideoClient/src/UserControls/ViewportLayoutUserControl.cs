@@ -248,6 +248,7 @@ namespace VideoClient.UserControls
             // so RestoreMaxmizedViewport can put it back into the same cell. This state is
             // meaningful only while maxmizedViewport is not null.
             this.maxmizedViewportRow = this.TableLayoutPanelViewportList.GetRow(vp);
+            this.maximizedViewportIndex = this.TableLayoutPanelViewportList.Controls.GetChildIndex(vp);
             //将这个视口的布局删除
             this.TableLayoutPanelViewportList.Controls.Remove(vp);
             //删除所有的布局，只显示这个视口，最大化
@@ -277,6 +278,8 @@ namespace VideoClient.UserControls
                 this.Controls.Remove(maxmizedViewport);
                 //加上布局，前模式布局还在，放大只是不显示而已
                 this.TableLayoutPanelViewportList.Controls.Add(maxmizedViewport, maxmizedViewportColumn, maxmizedViewportRow);
+                // Back at the index it had, so SetLayoutMode's indexes keep naming the same viewports.
+                this.TableLayoutPanelViewportList.Controls.SetChildIndex(maxmizedViewport, maximizedViewportIndex);
                 //加上布局
                 this.Controls.Add(TableLayoutPanelViewportList);
                 // Padding is cleared only after the panel is added back, so the grid again fills
@@ -312,11 +315,10 @@ namespace VideoClient.UserControls
             {
                 // The indexes in this switch are positions in the panel's Controls collection,
                 // which follow the order controls were added, not the Name order used by
-                // viewportList or the grid cell. RestoreMaxmizedViewport re-adds a viewport at the
-                // end of that collection, so the index of each viewport can change after a
-                // maximize and restore. All nine viewports must be in the panel here: while one is
-                // maximized only eight remain, and indexing Controls[8] throws
-                // ArgumentOutOfRangeException.
+                // viewportList or the grid cell. RestoreMaxmizedViewport puts a viewport back at
+                // the index it had, so a maximize and restore keeps them. All nine viewports must
+                // be in the panel here: while one is maximized only eight remain, and indexing
+                // Controls[8] throws ArgumentOutOfRangeException.
                 case LayoutModeEnum.Single:
                     //占用一个空间，有此时的控件不可视
                     TableLayoutPanelViewportList.RowStyles[0].SizeType = SizeType.Percent;
@@ -508,10 +510,8 @@ namespace VideoClient.UserControls
         {
             ViewportUserControl current = sender as ViewportUserControl;
             // Every viewport still in the panel is cleared first, so the branches below only
-            // differ when a viewport is maximized. In the grid, the clicked viewport always ends
-            // up selected. A maximized viewport is outside viewportList and is not cleared by this
-            // call: clicking it finds it as selected, sets it to false and leaves it false, so
-            // clicks on a maximized viewport toggle its selection.
+            // differ when a viewport is maximized. The clicked viewport always ends up selected,
+            // the maximized one included.
             SetViewportListUnSelected();
             ViewportUserControl selected = GetSelectedViewport();
             if (selected == null)
@@ -521,10 +521,7 @@ namespace VideoClient.UserControls
             else
             {
                 selected.IsSelected = false;
-                if (current != selected)
-                {
-                    current.IsSelected = true;
-                }
+                current.IsSelected = true;
             }
         }
 

@@ -45,6 +45,7 @@ namespace VideoClient.Utils
         public void Clear() {
             keyList.Clear();
             objectMap.Clear();
+            objectCnt = 0;
         }
     }
 }

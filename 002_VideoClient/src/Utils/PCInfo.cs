@@ -62,7 +62,6 @@ namespace VideoClient.Utils
         /// </summary>
         private static bool RunCmd()
         {
-            string starupPath = Path.Combine(AppDomain.CurrentDomain.SetupInformation.ApplicationBase, AppDomain.CurrentDomain.SetupInformation.ApplicationName);                                //获取应用程序的完全限定名
             string cmdCmd = "lodctr /r";  //执行什么命令
             bool applyResult = false;
             try
@@ -77,7 +76,7 @@ namespace VideoClient.Utils
                     p.StartInfo.CreateNoWindow = true;
                     p.Start();
                     // "&exit" makes cmd quit after the command, so WaitForExit can return.
-                    string cmd = string.Format("\"{0}\" {1} {2}", starupPath, cmdCmd, "&exit");
+                    string cmd = string.Format("{0} {1}", cmdCmd, "&exit");
                     p.StandardInput.WriteLine(cmd);
                     p.StandardInput.AutoFlush = true;
                     p.WaitForExit();

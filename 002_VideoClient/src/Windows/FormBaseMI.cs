@@ -140,7 +140,10 @@ namespace VideoClient.Windows
 
             if (!string.IsNullOrEmpty(Text))
             {
-                TextRenderer.DrawText(g, this.Text, new System.Drawing.Font("宋体", 9F, System.Drawing.FontStyle.Regular), this.TextRect, TitleTextForeColor, TextFormatFlags.VerticalCenter);
+                using (System.Drawing.Font font = new System.Drawing.Font("宋体", 9F, System.Drawing.FontStyle.Regular))
+                {
+                    TextRenderer.DrawText(g, this.Text, font, this.TextRect, TitleTextForeColor, TextFormatFlags.VerticalCenter);
+                }
                 _isTextRenderer = true;
             }
 
@@ -151,8 +154,8 @@ namespace VideoClient.Windows
         {
             base.OnPaintBackground(e);
             // DrawRectangle with a 1-pixel pen covers Width + 1 by Height + 1 pixels, so one is
-            // taken off to keep the right and bottom edges inside the clip area.
-            Rectangle re = new Rectangle(e.ClipRectangle.X, e.ClipRectangle.Y, e.ClipRectangle.Width - 1, e.ClipRectangle.Height - 1);
+            // taken off to keep the right and bottom edges inside the form.
+            Rectangle re = new Rectangle(0, 0, this.Width - 1, this.Height - 1);
             e.Graphics.DrawRectangle(BackgroundPen, re);
         }
         protected override void OnResize(EventArgs e)

@@ -101,6 +101,8 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
             // exactly 0.
             if (iotcCode < 0)
             {
+                InteropConstants.Tutk_IOTC_Connect_Stop_BySID(this.sessionID);
+                InteropConstants.Tutk_IOTC_Session_Close(this.sessionID);
                 NotifyStatusChanged(IPCameraChannelStatusEnum.Error);
                 logger.WarnFormat("打开媒体通道失败, InteropConstants.Tutk_IOTC_Connect_ByUID_Parallel失败, IOTCCode = {0}", iotcCode);
                 return 1;
@@ -111,6 +113,8 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
             iotcCode = InteropConstants.Tutk_IOTC_Session_Check(this.sessionID, out stSInfo);
             if (iotcCode != 0)
             {
+                InteropConstants.Tutk_IOTC_Connect_Stop_BySID(this.sessionID);
+                InteropConstants.Tutk_IOTC_Session_Close(this.sessionID);
                 NotifyStatusChanged(IPCameraChannelStatusEnum.Error);
                 logger.WarnFormat("打开媒体通道失败, InteropConstants.Tutk_IOTC_Session_Check失败, IOTCCode = {0}", iotcCode);
                 return 1;
@@ -132,6 +136,8 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
 
             if (this.avIndex < 0)
             {
+                InteropConstants.Tutk_IOTC_Connect_Stop_BySID(this.sessionID);
+                InteropConstants.Tutk_IOTC_Session_Close(this.sessionID);
                 NotifyStatusChanged(IPCameraChannelStatusEnum.Error);
                 logger.WarnFormat("打开媒体通道失败, InteropConstants.Tutk_avClientStart失败, AVCode = {0}", avIndex);
                 return 1;
@@ -226,8 +232,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
 
             //通知摄像头打开关闭音视频模块
             byte[] ioctrlBuf1 = new byte[2];
-            IntPtr sndPtr1 = Marshal.UnsafeAddrOfPinnedArrayElement(ioctrlBuf1, 0);
-            int avCode1 = InteropConstants.Tutk_avSendIOCtrl(this.avIndex, (int)InteropConstants.AVIOCtrlType.IOTYPE_INNER_SND_DATA_DELAY, sndPtr1, 2);
+            int avCode1 = InteropConstants.Tutk_avSendIOCtrl(this.avIndex, (int)InteropConstants.AVIOCtrlType.IOTYPE_INNER_SND_DATA_DELAY, ioctrlBuf1, 2);
             if (avCode1 != AppConstants.CODE_SUCCESS)
             {
                 logger.WarnFormat("播放视频失败, InteropConstants.Tutk_avSendIOCtrl失败, AVIOCtrlType = {0} AVCode = {1}", InteropConstants.AVIOCtrlType.IOTYPE_INNER_SND_DATA_DELAY, avCode1);
@@ -237,8 +242,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
             // The start request carries eight zero bytes.
             byte[] ioctrlBuf = new byte[8];
 
-            IntPtr sndPtr = Marshal.UnsafeAddrOfPinnedArrayElement(ioctrlBuf, 0);
-            int avCode = InteropConstants.Tutk_avSendIOCtrl(this.avIndex, (int)InteropConstants.ENUM_AVIOCTRL_MSGTYPE.IOTYPE_USER_IPCAM_START, sndPtr, 8);
+            int avCode = InteropConstants.Tutk_avSendIOCtrl(this.avIndex, (int)InteropConstants.ENUM_AVIOCTRL_MSGTYPE.IOTYPE_USER_IPCAM_START, ioctrlBuf, 8);
             if (avCode != AppConstants.CODE_SUCCESS)
             {
                 logger.WarnFormat("播放视频失败, InteropConstants.Tutk_avSendIOCtrl失败, AVIOCtrlType = {0} AVCode = {1}", InteropConstants.ENUM_AVIOCTRL_MSGTYPE.IOTYPE_USER_IPCAM_START,avCode);
@@ -287,9 +291,10 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
             {
                 try
                 {
-                    // The thread is aborted before the handler is released and the buffers are
-                    // freed below, because the thread uses all three.
+                    // The thread is aborted, and waited for, before the handler is released and
+                    // the buffers are freed below, because the thread uses all three.
                     this.recvVideoThread.Abort();
+                    this.recvVideoThread.Join();
                 }
                 catch (ThreadAbortException ex)
                 {
@@ -320,8 +325,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
 
                 byte[] ioctrlBuf = new byte[8];
 
-                IntPtr sndPtr = Marshal.UnsafeAddrOfPinnedArrayElement(ioctrlBuf, 0);
-                avCode = InteropConstants.Tutk_avSendIOCtrl(this.avIndex, (int)InteropConstants.ENUM_AVIOCTRL_MSGTYPE.IOTYPE_USER_IPCAM_STOP, sndPtr, 8);
+                avCode = InteropConstants.Tutk_avSendIOCtrl(this.avIndex, (int)InteropConstants.ENUM_AVIOCTRL_MSGTYPE.IOTYPE_USER_IPCAM_STOP, ioctrlBuf, 8);
                 if (avCode != AppConstants.CODE_SUCCESS)
                 {
                     logger.WarnFormat("关闭视频失败, avSendIOCtrl失败, IOType = {0}, AVCode = {1}", InteropConstants.ENUM_AVIOCTRL_MSGTYPE.IOTYPE_USER_IPCAM_STOP, avCode);
@@ -371,8 +375,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
             data[3] = (byte)(channel >> 24);
             data[4] = (byte)quality;
 
-            IntPtr sndPtr = Marshal.UnsafeAddrOfPinnedArrayElement(data, 0);
-            int code = InteropConstants.Tutk_avSendIOCtrl(this.avIndex, (int)InteropConstants.ENUM_AVIOCTRL_MSGTYPE.IOTYPE_USER_IPCAM_SETSTREAMCTRL_REQ, sndPtr, data.Length);
+            int code = InteropConstants.Tutk_avSendIOCtrl(this.avIndex, (int)InteropConstants.ENUM_AVIOCTRL_MSGTYPE.IOTYPE_USER_IPCAM_SETSTREAMCTRL_REQ, data, data.Length);
             if (code != AppConstants.CODE_SUCCESS)
             {
                 logger.WarnFormat("切换清晰度失败, InteropConstants.Tutk_avSendIOCtrl失败, AVIOCtrlType = {0} AVCode = {1}", InteropConstants.ENUM_AVIOCTRL_MSGTYPE.IOTYPE_USER_IPCAM_SETSTREAMCTRL_REQ, code);
@@ -500,8 +503,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
             // Buffers are allocated only after the start request succeeds, so a failed request
             // leaves nothing to free.
             byte[] openAudioReqData = new byte[8];
-            IntPtr sndPtr1 = Marshal.UnsafeAddrOfPinnedArrayElement(openAudioReqData, 0);
-            int avCode = InteropConstants.Tutk_avSendIOCtrl(this.avIndex, (int)InteropConstants.ENUM_AVIOCTRL_MSGTYPE.IOTYPE_USER_IPCAM_AUDIOSTART, sndPtr1, 8);
+            int avCode = InteropConstants.Tutk_avSendIOCtrl(this.avIndex, (int)InteropConstants.ENUM_AVIOCTRL_MSGTYPE.IOTYPE_USER_IPCAM_AUDIOSTART, openAudioReqData, 8);
             if (avCode != AppConstants.CODE_SUCCESS)
             {
                 logger.WarnFormat("打开音频失败, InteropConstants.Tutk_avSendIOCtrl失败, AVIOCtrlType = {0} AVCode = {1}", 
@@ -537,9 +539,10 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
             {
                 try
                 {
-                    // The thread is aborted before the buffers are freed in finally, because it
-                    // reads into them.
+                    // The thread is aborted, and waited for, before the buffers are freed in
+                    // finally, because it reads into them.
                     this.recvAudioThread.Abort();
+                    this.recvAudioThread.Join();
                 }
                 catch (ThreadAbortException ex)
                 {
@@ -550,8 +553,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
             try
             {
                 byte[] closeAudioReqData = new byte[8];
-                IntPtr sndPtr = Marshal.UnsafeAddrOfPinnedArrayElement(closeAudioReqData, 0);
-                int avCode = InteropConstants.Tutk_avSendIOCtrl(this.avIndex, (int)InteropConstants.ENUM_AVIOCTRL_MSGTYPE.IOTYPE_USER_IPCAM_AUDIOSTOP, sndPtr, 8);
+                int avCode = InteropConstants.Tutk_avSendIOCtrl(this.avIndex, (int)InteropConstants.ENUM_AVIOCTRL_MSGTYPE.IOTYPE_USER_IPCAM_AUDIOSTOP, closeAudioReqData, 8);
                 if (avCode != AppConstants.CODE_SUCCESS)
                 {
                     logger.WarnFormat("关闭音频失败, avSendIOCtrl失败, IOType = {0}, AVCode = {1}", InteropConstants.ENUM_AVIOCTRL_MSGTYPE.IOTYPE_USER_IPCAM_AUDIOSTOP, avCode);
@@ -792,9 +794,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
                 Buffer.BlockCopy(UInt2ByteArrayLittle(this.voiceCallPackageIndex), 0, sndData, 4, 4);
                 Buffer.BlockCopy(UInt2ByteArrayLittle(this.voiceCallPhoneID), 0, sndData, 8, 4);
 
-                IntPtr sndPtr = Marshal.UnsafeAddrOfPinnedArrayElement(sndData, 0);
-
-                int iotcCode = InteropConstants.Tutk_IOTC_Session_Write(this.sessionID, sndPtr, 12,(byte)this.iotcChannelIDKeepAlive);
+                int iotcCode = InteropConstants.Tutk_IOTC_Session_Write(this.sessionID, sndData, 12,(byte)this.iotcChannelIDKeepAlive);
                 // Zero and positive results both count as success.
                 if (iotcCode == 0)
                 {
@@ -943,8 +943,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
                 return 7;
             }
 
-            IntPtr sndPtr = Marshal.UnsafeAddrOfPinnedArrayElement(reqData, 0);
-            int avCode = InteropConstants.Tutk_avSendIOCtrl(this.avIndex, reqType, sndPtr, reqData.Length);
+            int avCode = InteropConstants.Tutk_avSendIOCtrl(this.avIndex, reqType, reqData, reqData.Length);
             if (avCode != AppConstants.CODE_SUCCESS)
             {
                 logger.WarnFormat("PTZControl失败, InteropConstants.Tutk_avSendIOCtrl失败, AVIOCtrlType = {0} AVCode = {1}", reqType, avCode);
@@ -986,9 +985,8 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
             Buffer.BlockCopy(UInt2ByteArrayLittle(index), 0, avReqData, 4, 4);
             Buffer.BlockCopy(UInt2ByteArrayLittle(this.voiceCallPhoneID), 0, avReqData, 8, 4);
 
-            IntPtr sndPtr = Marshal.UnsafeAddrOfPinnedArrayElement(avReqData, 0);
             int avCode = InteropConstants.Tutk_avSendIOCtrl(this.avIndex, (int)InteropConstants.ENUM_AVIOCTRL_MI.IOTYPE_USER_IPCAM_IMI_A2D_VOICECALL_DIAL_UP,
-                 sndPtr, avReqData.Length);
+                 avReqData, avReqData.Length);
             // Returning here leaves nothing to release, because channels, buffer and timer are
             // only acquired after this request succeeds.
             if (avCode != AppConstants.CODE_SUCCESS)
@@ -1025,8 +1023,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
             Buffer.BlockCopy(UInt2ByteArrayLittle(this.iotcChannelIDSendingAudioData), 0, avReqData, 0, 4);
             Buffer.BlockCopy(UInt2ByteArrayLittle(this.iotcChannelIDKeepAlive), 0, avReqData, 4, 4);
 
-            sndPtr = Marshal.UnsafeAddrOfPinnedArrayElement(avReqData, 0);
-            avCode = InteropConstants.Tutk_avSendIOCtrl(avIndex, (int)InteropConstants.ENUM_AVIOCTRL_MSGTYPE.IOTYPE_USER_IPCAM_SPEAKERSTART, sndPtr, 8);
+            avCode = InteropConstants.Tutk_avSendIOCtrl(avIndex, (int)InteropConstants.ENUM_AVIOCTRL_MSGTYPE.IOTYPE_USER_IPCAM_SPEAKERSTART, avReqData, 8);
             if (avCode != AppConstants.CODE_SUCCESS)
             {
                 logger.WarnFormat("启动语音通话失败, AVCode = {0}", avCode);
@@ -1105,9 +1102,8 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
             byte[] avReqData = new byte[8];
             Buffer.BlockCopy(UInt2ByteArrayLittle(this.iotcChannelIDSendingAudioData), 0, avReqData, 0, 4);
             
-            IntPtr sndPtr = Marshal.UnsafeAddrOfPinnedArrayElement(avReqData, 0);
             int avCode = InteropConstants.Tutk_avSendIOCtrl(this.avIndex, (int)InteropConstants.ENUM_AVIOCTRL_MSGTYPE.IOTYPE_USER_IPCAM_SPEAKERSTOP,
-                sndPtr, 8);
+                avReqData, 8);
             if (avCode != AppConstants.CODE_SUCCESS)
             {
                 logger.WarnFormat("关闭语音通话失败, InteropConstants.Tutk_avSendIOCtrl失败, AVIOCtrlType = {0} AVCode = {1}", InteropConstants.ENUM_AVIOCTRL_MSGTYPE.IOTYPE_USER_IPCAM_SPEAKERSTOP, avCode);                
@@ -1126,8 +1122,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
 
             int cmdType = (int)InteropConstants.ENUM_AVIOCTRL_MI.IOTYPE_USER_IPCAM_IMI_A2D_VOICECALL_HUNG_UP;
 
-            sndPtr = Marshal.UnsafeAddrOfPinnedArrayElement(avReqData, 0);
-            avCode = InteropConstants.Tutk_avSendIOCtrl(this.avIndex, cmdType, sndPtr, 8);
+            avCode = InteropConstants.Tutk_avSendIOCtrl(this.avIndex, cmdType, avReqData, 8);
             if (avCode != AppConstants.CODE_SUCCESS)
             {
                 logger.WarnFormat("关闭语音通话失败, InteropConstants.Tutk_avSendIOCtrl失败, AVIOCtrlType = {0} AVCode = {1}", InteropConstants.ENUM_AVIOCTRL_MI.IOTYPE_USER_IPCAM_IMI_A2D_VOICECALL_HUNG_UP, avCode);                
@@ -1135,9 +1130,12 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
 
             this.avChannelIDSendingAudioData = 0;
             
-            //清除保活数据内存
-            Marshal.FreeHGlobal(this.keepAliveDataPtr);
-            this.keepAliveDataPtr = IntPtr.Zero;
+            //清除保活数据内存, after a tick still running has finished with it
+            lock (this.keepAliveSyncRoot)
+            {
+                Marshal.FreeHGlobal(this.keepAliveDataPtr);
+                this.keepAliveDataPtr = IntPtr.Zero;
+            }
 
             logger.Info("关闭和小白的通话成功");
 
@@ -1172,10 +1170,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
 
             Buffer.BlockCopy(UInt2ByteArrayLittle(timestamp), 0, frameInfo, 12, 4);
 
-            IntPtr sndDataPtr = Marshal.UnsafeAddrOfPinnedArrayElement(audioData, 0);
-            IntPtr sndFrmInfoPtr = Marshal.UnsafeAddrOfPinnedArrayElement(frameInfo, 0);
-
-            int avCode = InteropConstants.Tutk_avSendAudioData((int)this.avChannelIDSendingAudioData, sndDataPtr, audioData.Length, sndFrmInfoPtr, 16);
+            int avCode = InteropConstants.Tutk_avSendAudioData((int)this.avChannelIDSendingAudioData, audioData, audioData.Length, frameInfo, 16);
             if (avCode != AppConstants.CODE_SUCCESS)
             {
                 logger.WarnFormat("发送音频数据失败, AVCode = {0}", avCode);                
@@ -1324,12 +1319,20 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
         private void VoiceCallKeepAliveTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             // The send comes before the read, so the read waits, up to ReceiveTimeout, for the
-            // reply to this tick's message.
-            SendKeepAliveMessage();
+            // reply to this tick's message. StopVoiceCall frees the buffer under the same lock.
+            lock (this.keepAliveSyncRoot)
+            {
+                if (this.keepAliveDataPtr == IntPtr.Zero)
+                {
+                    return;
+                }
 
-            lastCallingStatusUpdateTime = DateTime.Now;
+                SendKeepAliveMessage();
 
-            ReceiveKeepAliveMessage();
+                lastCallingStatusUpdateTime = DateTime.Now;
+
+                ReceiveKeepAliveMessage();
+            }
         }
 
         #endregion
@@ -1422,6 +1425,8 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
         /// 保活数据指针
         /// </summary>
         private IntPtr keepAliveDataPtr = IntPtr.Zero;
+
+        private readonly object keepAliveSyncRoot = new object();
         /// <summary>
         /// 保活定时器
         /// 负责发送和接收设备状态的定时, 在START_VOICE_CALL后启动，在STOP_VOICE_CALL时候关闭

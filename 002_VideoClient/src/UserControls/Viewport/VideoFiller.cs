@@ -241,6 +241,8 @@ namespace VideoClient.UserControls.Viewport
 
             if (videoScale != VideoScaleEnum.Full)
             {
+                // Undoes the docking of an earlier Full, which would hold the size below.
+                this.PanelVideoHost.Dock = DockStyle.None;
                 this.PanelVideoHost.Size = resultSize;
 
                 // Location takes (x, y), so this first value is the horizontal offset. A 1000-wide
@@ -290,9 +292,10 @@ namespace VideoClient.UserControls.Viewport
             }
             catch (Exception ex)
             {
-                // An exception is only logged. The method still returns 0, and the status is left
-                // unchanged.
+                // An exception is logged and reported as a failure, like a failed start; the status
+                // is left unchanged.
                 logger.Error("VideoRenderer.Start异常", ex);
+                return 1;
             }
 
             return 0;
@@ -374,8 +377,9 @@ namespace VideoClient.UserControls.Viewport
 
         public void LoadEvent()
         {
-            // InitializeComponent already attaches this handler. Each call adds another
-            // attachment, so one double-click raises MouseLeftDoubleClick once per attachment.
+            // InitializeComponent already attaches this handler, so it is removed first and a
+            // double-click raises MouseLeftDoubleClick once however often this is called.
+            this.PanelVideoHost.DoubleClick -= new EventHandler(PanelVideoHost_DoubleClick);
             this.PanelVideoHost.DoubleClick += new EventHandler(PanelVideoHost_DoubleClick);
         }
 
@@ -461,9 +465,9 @@ namespace VideoClient.UserControls.Viewport
 
         protected override void OnMouseClick(MouseEventArgs e)
         {
-            // Clicks on the area outside the host panel are reported too, with any mouse button.
+            // Left clicks on the area outside the host panel are reported too.
             base.OnMouseClick(e);
-            if (this.MouseLeftClick != null)
+            if (e.Button == MouseButtons.Left && this.MouseLeftClick != null)
             {
                 MouseLeftClick(this);
             }

@@ -388,16 +388,14 @@ namespace VideoClient.UserControls.Viewport
             {
                 // DrawRectangle covers Width+1 by Height+1 pixels, so 1 is subtracted to keep the
                 // right and bottom edges inside.
-                Rectangle rect = new Rectangle(e.ClipRectangle.X,e.ClipRectangle.Y,e.ClipRectangle.Width-1,e.ClipRectangle.Height-1);
+                Rectangle rect = new Rectangle(0, 0, this.Width - 1, this.Height - 1);
                 e.Graphics.DrawRectangle(HightlightBorderPen, rect);   
             }
             else
             {
-                Rectangle rect = new Rectangle(e.ClipRectangle.X, e.ClipRectangle.Y, e.ClipRectangle.Width - 1, e.ClipRectangle.Height - 1);
+                Rectangle rect = new Rectangle(0, 0, this.Width - 1, this.Height - 1);
                 e.Graphics.DrawRectangle(NormalBorderPen, rect);
             }
-
-            e.Graphics.Dispose();
         }
         protected override void OnClick(EventArgs e)
         {
