@@ -200,15 +200,10 @@ namespace VideoClient
                         }
                         var deviceList = DataAccessor.GetAllDevices();
                         // The device list has arrived, so the delayed progress dialog is no longer
-                        // wanted. Stopping the timer on the UI thread, where its tick runs, keeps it
-                        // from opening the dialog later (a tick already showing it has set
-                        // processingMsgBox, which is closed below), and unhooking the handler
-                        // keeps a restarted timer from calling it again.
-                        Dispatcher.Invoke(new Action(() =>
-                        {
-                            loadingTimer.Stop();
-                            loadingTimer.Tick -= loadingTimer_Tick;
-                        }));
+                        // wanted. CloseProgressWindow stops the timer so it does not open the
+                        // dialog later, and unhooking the handler keeps a restarted timer from
+                        // calling it again.
+                        loadingTimer.Tick -= loadingTimer_Tick;
                         CloseProgressWindow();
                         if (deviceList == null)
                         {
@@ -243,7 +238,6 @@ namespace VideoClient
                         logger.ErrorFormat("加载摄像头列表异常，异常信息:{0}", ex);
                         // As when the list could not be fetched: no dialog stays open and
                         // listeners waiting on InitComplete are not left hanging.
-                        loadingTimer.Stop();
                         CloseProgressWindow();
                         if (initComplete != null)
                         {
@@ -896,16 +890,18 @@ namespace VideoClient
         /// </summary>
         public void CloseProgressWindow()
         {
-            // processingMsgBox stays null when the timer never ticked, so there is nothing to
-            // close. Close is marshalled to the UI thread because callers run on a background
-            // task.
-            if (processingMsgBox != null)
+            // Both steps run on the UI thread, where the timer ticks, because callers run on a
+            // background task: the stopped timer opens no dialog later, and a tick that already
+            // opened one has set processingMsgBox, which is closed. processingMsgBox stays null
+            // when the timer never ticked, so there is nothing to close.
+            this.Dispatcher.Invoke(new Action(() =>
             {
-                this.Dispatcher.Invoke(new Action(() =>
+                loadingTimer.Stop();
+                if (processingMsgBox != null)
                 {
                     processingMsgBox.Close();
-                }));
-            }
+                }
+            }));
         }
 
         public string GetCurrentIP()
