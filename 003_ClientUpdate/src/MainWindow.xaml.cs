@@ -10,7 +10,7 @@ namespace ClientUpdate
 {
     public partial class MainWindow : Window
     {
-        private const string StuidoUpdateDirName = @"";
+        private const string StudioUpdateDirName = @"";
         bool _isBackup = false;
         string _currentInstallDir = null;
         string _exeName = null;
@@ -70,7 +70,7 @@ namespace ClientUpdate
                 // copy.
                 StopClients();
 
-                string studioUpdateDir = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, StuidoUpdateDirName);
+                string studioUpdateDir = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, StudioUpdateDirName);
                 if (!Directory.Exists(studioUpdateDir))
                 {
                     Utils.WriteLog("没有找到更新目录:{0}", studioUpdateDir);

@@ -19,7 +19,7 @@ namespace ClientUpdate
         public const string DefaultInstallDir = @"c:\IV007InstallationDir";
 
         #region 日志相关
-        static StreamWriter logFileWritter = null;
+        static StreamWriter logFileWriter = null;
         /// <summary>
         /// Opens one log file per day in the user's Documents folder. Any failure leaves the writer
         /// null, and every later WriteLog call then does nothing.
@@ -32,7 +32,7 @@ namespace ClientUpdate
                     string.Format("VideoClientUpdate{0}.log", DateTime.Now.ToString("yyyyMMdd")));
                 // append is false, so a second run on the same day overwrites that day's earlier
                 // log.
-                logFileWritter = new StreamWriter(logPath, false);
+                logFileWriter = new StreamWriter(logPath, false);
             }
             catch
             {
@@ -43,10 +43,10 @@ namespace ClientUpdate
         {
             try
             {
-                if (logFileWritter != null)
+                if (logFileWriter != null)
                 {
-                    logFileWritter.Flush();
-                    logFileWritter.Close();
+                    logFileWriter.Flush();
+                    logFileWriter.Close();
                 }
             }
             catch
@@ -61,12 +61,12 @@ namespace ClientUpdate
         /// </summary>
         public static void WriteLog(string format, params object[] args)
         {
-            if (logFileWritter != null)
+            if (logFileWriter != null)
             {
                 try
                 {
-                    logFileWritter.WriteLine(format, args);
-                    logFileWritter.Flush();
+                    logFileWriter.WriteLine(format, args);
+                    logFileWriter.Flush();
                 }
                 catch
                 {
@@ -86,8 +86,7 @@ namespace ClientUpdate
         {
             try
             {
-                RegistryKey local = Registry.LocalMachine;
-                local = local.OpenSubKey(IV007RegKey, false);
+                RegistryKey local = Registry.LocalMachine.OpenSubKey(IV007RegKey, false);
                 if (local != null)
                 {
                     try
@@ -128,8 +127,7 @@ namespace ClientUpdate
         {
             try
             {
-                RegistryKey local = Registry.LocalMachine;
-                local = local.OpenSubKey(IV007RegKey, true);
+                RegistryKey local = Registry.LocalMachine.OpenSubKey(IV007RegKey, true);
                 local.SetValue(CaseCenterRegKeyName, caseCenterExe, RegistryValueKind.String);
                 local.SetValue(StudioKeyName, iv007Exe, RegistryValueKind.String);
                 local.Close();
@@ -290,9 +288,9 @@ namespace ClientUpdate
             DirectoryInfo[] subDirs = sourceDir.GetDirectories();
             foreach (var subDir in subDirs)
             {
-                DirectoryInfo subSettingsDir = new DirectoryInfo(
+                DirectoryInfo targetSubDir = new DirectoryInfo(
                     System.IO.Path.Combine(targetDir.FullName, subDir.Name));
-                CopyDir(subDir, subSettingsDir);
+                CopyDir(subDir, targetSubDir);
             }
             return true;
         }
