@@ -46,9 +46,7 @@ namespace VideoClient.Windows
         {
             get
             {
-                int offsetX = this.Width - this.CloseRect.Width - 65;
-                Rectangle miniRect = new Rectangle(offsetX, 3, 23, 23);
-                return miniRect;
+                return new Rectangle(this.Width - this.CloseRect.Width - 65, 3, 23, 23);
             }
         }
 
@@ -66,8 +64,7 @@ namespace VideoClient.Windows
         {
             get
             {
-                Rectangle closeRect = new Rectangle(this.Width - 30, 3, 23, 23);
-                return closeRect;
+                return new Rectangle(this.Width - 30, 3, 23, 23);
             }
         }
 
@@ -155,8 +152,7 @@ namespace VideoClient.Windows
             base.OnPaintBackground(e);
             // DrawRectangle with a 1-pixel pen covers Width + 1 by Height + 1 pixels, so one is
             // taken off to keep the right and bottom edges inside the form.
-            Rectangle re = new Rectangle(0, 0, this.Width - 1, this.Height - 1);
-            e.Graphics.DrawRectangle(BackgroundPen, re);
+            e.Graphics.DrawRectangle(BackgroundPen, new Rectangle(0, 0, this.Width - 1, this.Height - 1));
         }
         protected override void OnResize(EventArgs e)
         {
