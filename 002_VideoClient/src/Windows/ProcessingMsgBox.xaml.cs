@@ -48,8 +48,6 @@ namespace VideoClient.Windows
         private static bool AltDown = false;
         private static void OnPreviewKeyDown(object sender, KeyEventArgs e)
         {
-            Window senderWindow = sender as Window;
-
             if (e.SystemKey == Key.LeftAlt || e.SystemKey == Key.RightAlt)
             {
                 AltDown = true;
