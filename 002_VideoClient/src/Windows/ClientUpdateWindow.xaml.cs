@@ -86,16 +86,16 @@ namespace VideoClient.Windows
                         webResponse = request.GetResponse();
                         Stream responseStream = webResponse.GetResponseStream();
                         DateTime last_time = DateTime.Now;
-                        byte[] bArr = new byte[4096];
+                        byte[] buffer = new byte[4096];
                         int size = 0;
-                        while ((size = responseStream.Read(bArr, 0, (int)bArr.Length)) > 0)
+                        while ((size = responseStream.Read(buffer, 0, buffer.Length)) > 0)
                         {
-                            stream.Write(bArr, 0, size);
+                            stream.Write(buffer, 0, size);
                             downloadBytes += size;
                             DateTime now_time = DateTime.Now;
                             if ((now_time - last_time).TotalMilliseconds > 1500 && totalBytes != 0)
                             {
-                                double progress = ((double)downloadBytes) * 100.0 / ((double)totalBytes);
+                                double progress = downloadBytes * 100.0 / totalBytes;
                                 SetProgress(progress);
                                 last_time = now_time;
                             }
