@@ -88,19 +88,19 @@ namespace VideoClient
         private void DoMenuClick(MenuItem menu)
         {
             if (selectedMenuID == menu.ID) return;
-            UserControl micUC;
-            if (!controlCache.TryGetValue(menu.ID, out micUC))
+            UserControl menuControl;
+            if (!controlCache.TryGetValue(menu.ID, out menuControl))
             {
-                micUC = ConfigFactory<UserControl>.CreateInstance<UserControl>(menu.EntryClass);
-                micUC.Dock = System.Windows.Forms.DockStyle.Fill;
-                micUC.Margin = System.Windows.Forms.Padding.Empty;
-                controlCache[menu.ID] = micUC;
+                menuControl = ConfigFactory<UserControl>.CreateInstance<UserControl>(menu.EntryClass);
+                menuControl.Dock = System.Windows.Forms.DockStyle.Fill;
+                menuControl.Margin = System.Windows.Forms.Padding.Empty;
+                controlCache[menu.ID] = menuControl;
             }
             this.SuspendLayout();
             // Clear detaches without disposing, so cached screens can be added again; the first
             // switch also removes the welcome host.
             PanelContent.Controls.Clear();
-            PanelContent.Controls.Add(micUC);
+            PanelContent.Controls.Add(menuControl);
             this.ResumeLayout();
             selectedMenuID = menu.ID;
         }
@@ -116,7 +116,7 @@ namespace VideoClient
             // the method returns before the welcome host is hidden or the timers start.
             var rcode = AppContext.Context.Initialize(token, appCfg);
             AppContext.Context.InitComplete += Context_InitComplete;
-            if (rcode == 0)//登陆成功 token可用， 则关闭登陆遮罩， 可以进行相关操作.
+            if (rcode == AppConstants.CODE_SUCCESS)//登陆成功 token可用， 则关闭登陆遮罩， 可以进行相关操作.
             {
                 logger.Info("初始化客户端成功");
             }
@@ -218,19 +218,19 @@ namespace VideoClient
         /// <param name="e"></param>
         private void ButtonLogin_Click(object sender, System.Windows.RoutedEventArgs e)
         {
-            LoginWindow mf = new LoginWindow();
-            mf.LoginSuccessEvent += LoginForm_LoginSuccessEvent;
-            mf.ShowDialog();
+            LoginWindow loginWindow = new LoginWindow();
+            loginWindow.LoginSuccessEvent += LoginWindow_LoginSuccessEvent;
+            loginWindow.ShowDialog();
         }
 
-        private void LoginForm_LoginSuccessEvent(object sender, string token)
+        private void LoginWindow_LoginSuccessEvent(object sender, string token)
         {
-            LoginWindow lf = sender as LoginWindow;
+            LoginWindow loginWindow = sender as LoginWindow;
             logger.Info("获取Token成功");
             ProcessLoginSuccess(token);
             // Unsubscribes before closing so the handler no longer references this form.
-            lf.LoginSuccessEvent -= LoginForm_LoginSuccessEvent;
-            lf.Close();
+            loginWindow.LoginSuccessEvent -= LoginWindow_LoginSuccessEvent;
+            loginWindow.Close();
         }
 
         private void MainForm_FormClosed(object sender, FormClosedEventArgs e)
