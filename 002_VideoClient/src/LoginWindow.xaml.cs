@@ -142,8 +142,7 @@ namespace VideoClient
         {
             if (e.Url.ToString().Contains(LoginCallbackUrl))
             {
-                object[] objArray = { "melvarixToken" };
-                object token = this.webBrowser1.Document.InvokeScript("eval", objArray);
+                object token = this.webBrowser1.Document.InvokeScript("eval", new object[] { "melvarixToken" });
                 // A null or empty script result counts as a failed login. The handlers stay
                 // attached so the user can try again.
                 if (token != null && !string.IsNullOrEmpty(token.ToString()))
@@ -172,16 +171,16 @@ namespace VideoClient
                     {
                         if (formDiv.Style == null || !formDiv.Style.Contains("DISPLAY"))
                         {
-                            formDiv.Style = ("border:solid 1px #dddddd;");
+                            formDiv.Style = "border:solid 1px #dddddd;";
                         }
                     }
                     var customDisplay = webBrowser1.Document.GetElementById("custom_display_64");
                     if (customDisplay != null)
                     {
-                        customDisplay.Style = ("visibility:hidden;");
+                        customDisplay.Style = "visibility:hidden;";
                     }
 
-                    webBrowser1.Document.Window.Frames["qriframe"].Document.GetElementById("loginIframe").Style = ("height:270px;width:270px;");
+                    webBrowser1.Document.Window.Frames["qriframe"].Document.GetElementById("loginIframe").Style = "height:270px;width:270px;";
                 }
                 catch (Exception)
                 {
@@ -195,7 +194,7 @@ namespace VideoClient
         #region UI Event
         private void CustomWindow_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            FrameAimationUserControl.Stop();
+            FrameAnimationUserControl.Stop();
         }
         #endregion
     }
