@@ -386,7 +386,7 @@ namespace VideoClient
             var viewPort = ViewportLayoutUserControl.GetSelectedViewport();
             if (viewPort != null)
             {
-                viewPort.Open(new ButtonDataSource()); ;
+                viewPort.Open(new ButtonDataSource());
             }
         }
 
