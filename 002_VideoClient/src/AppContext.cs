@@ -517,12 +517,12 @@ namespace VideoClient
             {
                 return AppConstants.CODE_SUCCESS;
             }
-            int galsavexHandle = 0;
+            int loginHandle = 0;
             logger.InfoFormat("登录设备-开始, id:{0}, name:{1}", parameter.ID, parameter.Name);
             int ret = 0;
             try
             {
-                ret = InteropConstants.VideoPlayerTutk_LoginDev(parameter.cszUID, parameter.Account, parameter.Password, out galsavexHandle, 0);
+                ret = InteropConstants.VideoPlayerTutk_LoginDev(parameter.cszUID, parameter.Account, parameter.Password, out loginHandle, 0);
             }
             catch (Exception ex)
             {
@@ -535,7 +535,7 @@ namespace VideoClient
             if (ret == AppConstants.CODE_SUCCESS)
             {
                 // Later Device* calls and captures use this handle.
-                parameter.PIMIhandle = galsavexHandle;
+                parameter.PIMIhandle = loginHandle;
                 logger.InfoFormat("登录设备-结束, id:{0}, name:{1}", parameter.ID, parameter.Name);
             }
             else
@@ -783,15 +783,15 @@ namespace VideoClient
         {
             // Returns the first camera whose ID matches exactly. When none matches, the out value
             // is null and the result is false.
-            var tmp = IPCameraList.FirstOrDefault(c => c.ID == deviceID);
+            var camera = IPCameraList.FirstOrDefault(c => c.ID == deviceID);
 
-            if (tmp == null)
+            if (camera == null)
             {
                 ipCameraViewModel = null;
                 return false;
             }
 
-            ipCameraViewModel = tmp;
+            ipCameraViewModel = camera;
             return true;
         }
 
@@ -817,15 +817,15 @@ namespace VideoClient
                         // Devices are matched by ID. New ones are added with their cached or
                         // default image. For existing ones only PinCodeStatus is copied, and
                         // devices no longer returned stay in the list.
-                        IPCameraViewModel tmp = IPCameraList.FirstOrDefault(c => c.ID == item.ID);
-                        if (tmp == null)
+                        IPCameraViewModel existing = IPCameraList.FirstOrDefault(c => c.ID == item.ID);
+                        if (existing == null)
                         {
                             item.CameraImage = GetIPCameraImage(item.ID);
                             Dispatcher.Invoke(new Action(() => IPCameraList.Add(item)));
                         }
                         else
                         {
-                            tmp.PinCodeStatus = item.PinCodeStatus;
+                            existing.PinCodeStatus = item.PinCodeStatus;
                         }
                     }
                 }
@@ -906,8 +906,7 @@ namespace VideoClient
 
         public string GetCurrentIP()
         {
-            string ip = DataAccessor.GetCurrentIP();
-            return ip;
+            return DataAccessor.GetCurrentIP();
         }
 
         public string UpLoadLog()
