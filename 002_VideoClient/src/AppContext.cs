@@ -322,10 +322,10 @@ namespace VideoClient
             {
                 return AppConstants.CODE_SUCCESS;
             }
-            // Video needs the media channel. Code 5 means the channel could not be opened.
+            // Video needs the media channel.
             if (!OpenIPCameraChannelIfClosed(dev))
             {
-                return 5;
+                return AppConstants.CODE_OPEN_CHANNEL_FAILURE;
             }
             int ret = IPCameraMgr.OpenVideo(parameter);
             if (ret == AppConstants.CODE_SUCCESS)
@@ -370,7 +370,7 @@ namespace VideoClient
             }
             if (!OpenIPCameraChannelIfClosed(device))
             {
-                return 5;
+                return AppConstants.CODE_OPEN_CHANNEL_FAILURE;
             }
             OpenAudioParameter parameter = new OpenAudioParameter
             {
@@ -410,10 +410,10 @@ namespace VideoClient
         /// </summary>
         public int PTZControl(PTZControlParameter parameter, IPCameraViewModel device)
         {
-            // Returns 6 and sends no command while video is closed.
+            // Sends no command while video is closed.
             if (device.VideoStatus == VideoStatusEnum.Closed)
             {
-                return 6;
+                return AppConstants.CODE_VIDEO_NOT_OPENED;
             }
             return IPCameraMgr.PTZControl(parameter);
         }
@@ -439,7 +439,7 @@ namespace VideoClient
             }
             if (!OpenIPCameraChannelIfClosed(device))
             {
-                return 5;
+                return AppConstants.CODE_OPEN_CHANNEL_FAILURE;
             }
             int ret = IPCameraMgr.StartVoiceCall(device.ID);
             if (ret == AppConstants.CODE_SUCCESS)
@@ -526,9 +526,9 @@ namespace VideoClient
             }
             catch (Exception ex)
             {
-                // -100001 marks an exception thrown by the native call, as distinct from an error
-                // code it returned.
-                ret = -100001;
+                // CODE_APP_EXCEPTION marks an exception thrown by the native call, as distinct from
+                // an error code it returned.
+                ret = AppConstants.CODE_APP_EXCEPTION;
                 logger.ErrorFormat("登录设备异常, 异常信息为:{0}",ex);
                 return ret;
             }
@@ -560,7 +560,7 @@ namespace VideoClient
             }
             catch (Exception ex)
             {
-                ret = -100001;
+                ret = AppConstants.CODE_APP_EXCEPTION;
                 logger.ErrorFormat("登出设备异常, 异常信息为:{0}", ex);
                 return ret;
             }
@@ -593,7 +593,7 @@ namespace VideoClient
             }
             catch (Exception ex)
             {
-                ret = -100001;
+                ret = AppConstants.CODE_APP_EXCEPTION;
                 logger.ErrorFormat("打开视频设备异常, 异常信息为:{0}", ex);
                 return ret;
             }
@@ -625,7 +625,7 @@ namespace VideoClient
             }
             catch (Exception ex)
             {
-                ret = -100001;
+                ret = AppConstants.CODE_APP_EXCEPTION;
                 logger.ErrorFormat("关闭视频设备异常, 异常信息为:{0}", ex);
                 return ret;
             }
@@ -655,7 +655,7 @@ namespace VideoClient
             }
             catch (Exception ex)
             {
-                ret = -100001;
+                ret = AppConstants.CODE_APP_EXCEPTION;
                 logger.ErrorFormat("打开音频设备异常, 异常信息为:{0}", ex);
                 return ret;
             }
@@ -685,7 +685,7 @@ namespace VideoClient
             }
             catch (Exception ex)
             {
-                ret = -100001;
+                ret = AppConstants.CODE_APP_EXCEPTION;
                 logger.ErrorFormat("关闭音频设备异常, 异常信息为:{0}", ex);
                 return ret;
             }
