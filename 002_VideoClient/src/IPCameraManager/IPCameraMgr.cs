@@ -182,9 +182,6 @@ namespace VideoClient.IPCameraManager
             return 0;
         }
 
-        /// <summary>
-        /// Throughout this class, 4 means no channel exists for the device ID.
-        /// </summary>
         public int CloseIPCameraChannel(string deviceID)
         {
             IIPCameraChannel mediaChannel;
@@ -198,7 +195,7 @@ namespace VideoClient.IPCameraManager
             else
             {
                 logger.WarnFormat("关闭MediaChannel失败, 不存在MediaChannel, deviceID = {0}", deviceID);
-                return 4;
+                return AppConstants.CODE_CHANNEL_NOT_OPENED;
             }
         }
 
@@ -209,7 +206,7 @@ namespace VideoClient.IPCameraManager
             if (!cameraChannelMap.TryGetValue(parameter.DeviceID, out mediaChannel))
             {
                 logger.WarnFormat("打开视频失败, 不存在MediaChannel, deviceID = {0}", parameter.DeviceID);
-                return 4;
+                return AppConstants.CODE_CHANNEL_NOT_OPENED;
             }
 
             int ret = mediaChannel.OpenVideo(parameter);
@@ -232,7 +229,7 @@ namespace VideoClient.IPCameraManager
             else
             {
                 logger.WarnFormat("关闭视频失败, 没找到MediaChannel, deviceID = {0}", deviceID);
-                return 4;
+                return AppConstants.CODE_CHANNEL_NOT_OPENED;
             }
             return 0;
         }
@@ -243,7 +240,7 @@ namespace VideoClient.IPCameraManager
             if (!cameraChannelMap.TryGetValue(parameter.DeviceID, out mediaChannel))
             {
                 logger.WarnFormat("打开音频失败, 不存在MediaChannel, deviceID = {0}", parameter.DeviceID);
-                return 4;
+                return AppConstants.CODE_CHANNEL_NOT_OPENED;
             }
 
             return mediaChannel.OpenAudio(parameter);
@@ -260,7 +257,7 @@ namespace VideoClient.IPCameraManager
             else
             {
                 logger.WarnFormat("关闭音频失败, 不存在MediaChannel, deviceID = {0}", deviceID);
-                return 4;
+                return AppConstants.CODE_CHANNEL_NOT_OPENED;
             }
 
             return 0;
@@ -273,7 +270,7 @@ namespace VideoClient.IPCameraManager
             if (!cameraChannelMap.TryGetValue(parameter.DeviceID, out mediaChannel))
             {
                 logger.WarnFormat("录像失败, 不存在MediaChannel, deviceID = {0}", parameter.DeviceID);
-                return 4;
+                return AppConstants.CODE_CHANNEL_NOT_OPENED;
             }
 
             return mediaChannel.StartRecord(parameter);
@@ -287,7 +284,7 @@ namespace VideoClient.IPCameraManager
                 mediaChannel.StopRecord();
                 return 0;
             }
-            return 4;
+            return AppConstants.CODE_CHANNEL_NOT_OPENED;
         }
 
         public int SwitchVideoQuality(string did, VideoQualityEnum quality)
@@ -296,7 +293,7 @@ namespace VideoClient.IPCameraManager
             if (!cameraChannelMap.TryGetValue(did, out mediaChannel))
             {
                 logger.WarnFormat("切换清晰度失败, 不存在MediaChannel, did = {0}", did);
-                return 4;
+                return AppConstants.CODE_CHANNEL_NOT_OPENED;
             }
 
             return mediaChannel.SwitchVideoQuality(quality);
@@ -309,7 +306,7 @@ namespace VideoClient.IPCameraManager
             if (!cameraChannelMap.TryGetValue(parameter.DeviceID, out mediaChannel))
             {
                 logger.WarnFormat("PTZControl失败, 不存在MediaChannel, deviceID = {0}", parameter.DeviceID);
-                return 4;
+                return AppConstants.CODE_CHANNEL_NOT_OPENED;
             }
 
             return mediaChannel.PTZControl(parameter);
@@ -324,7 +321,7 @@ namespace VideoClient.IPCameraManager
             if (!cameraChannelMap.TryGetValue(deviceID, out mediaChannel))
             {
                 logger.WarnFormat("PTZControl失败, 不存在MediaChannel, deviceID = {0}", deviceID);
-                return 4;
+                return AppConstants.CODE_CHANNEL_NOT_OPENED;
             }
             int avCode = mediaChannel.StartVoiceCall();
             if (avCode!=0) return avCode;
@@ -340,7 +337,7 @@ namespace VideoClient.IPCameraManager
             if (!cameraChannelMap.TryGetValue(deviceID, out mediaChannel))
             {
                 logger.WarnFormat("StopCalling失败, 不存在MediaChannel, deviceID = {0}", deviceID);
-                return 4;
+                return AppConstants.CODE_CHANNEL_NOT_OPENED;
             }
 
             mediaChannel.StopVoiceCall();
