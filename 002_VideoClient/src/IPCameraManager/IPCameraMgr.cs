@@ -11,8 +11,8 @@ using VideoClient.IPCameraManager.Enumeration;
 namespace VideoClient.IPCameraManager
 {
     /// <summary>
-    /// Holds at most one channel per device ID. Initialize or Initialize_ must succeed before any
-    /// other method is called, because the channel map and voice list are only created there.
+    /// Holds at most one channel per device ID. Initialize or InitializePlayer must succeed before
+    /// any other method is called, because the channel map and voice list are only created there.
     /// </summary>
     public class IPCameraMgr
     {
@@ -66,7 +66,7 @@ namespace VideoClient.IPCameraManager
         /// Another way to initialize. It starts the player library instead of the IOTC/AV layers
         /// but sets up the same collections.
         /// </summary>
-        public int Initialize_(Dictionary<string, Object> setting)
+        public int InitializePlayer(Dictionary<string, Object> setting)
         {
             int iotcCode = InteropConstants.VideoPlayerTutk_Init(InteropConstants.PlayerOSInitType.OS_Windows7);
             if (iotcCode != 0)
@@ -384,11 +384,11 @@ namespace VideoClient.IPCameraManager
             byte[] buffer = new byte[bufferLen];
             Buffer.BlockCopy(buf, 0, buffer, 0, frameLen);
 
-            byte[] bLen1 = new byte[] { (byte)(frameLen & 0xff) };
-            byte[] bLen2 = new byte[] { (byte)(frameLen >> 8 & 0xff) };
+            byte[] lenLow = new byte[] { (byte)(frameLen & 0xff) };
+            byte[] lenHigh = new byte[] { (byte)(frameLen >> 8 & 0xff) };
 
-            Buffer.BlockCopy(bLen2, 0, buffer, frameLen, 1);
-            Buffer.BlockCopy(bLen1, 0, buffer, frameLen + 1, 1);
+            Buffer.BlockCopy(lenHigh, 0, buffer, frameLen, 1);
+            Buffer.BlockCopy(lenLow, 0, buffer, frameLen + 1, 1);
 
             int crc = 0;
             for (int i = 0; i < frameLen; i++)
