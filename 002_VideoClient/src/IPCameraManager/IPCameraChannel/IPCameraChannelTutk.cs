@@ -434,7 +434,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
                     {
                         return;
                     }
-                    else if (avCode == -14)
+                    else if (avCode == InteropConstants.CODE_TUTK_IOTC_ER_INVALID_SID)
                     {
                         return;
                     }
@@ -632,7 +632,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
                     {
                         return;
                     }
-                    else if (avCode == -14)
+                    else if (avCode == InteropConstants.CODE_TUTK_IOTC_ER_INVALID_SID)
                     {
                         return;
                     }
@@ -935,12 +935,12 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
                 reqType = (int)InteropConstants.ENUM_AVIOCTRL_MI.IOTYPE_USER_IPCAM_IMI_MAGIC_ZOOM_REQ;
             }
 
-            // Returns 7 without sending anything when the type is neither Pan nor Zoom, or when
-            // the pan direction has no mapping.
+            // Sends nothing when the type is neither Pan nor Zoom, or when the pan direction has
+            // no mapping.
             if (reqType == -1 || reqData == null)
             {
                 logger.WarnFormat("PTZControl失败, PTZType = {0}", param.Type);
-                return 7;
+                return AppConstants.CODE_INVALIDE_PARAMETER;
             }
 
             int avCode = InteropConstants.Tutk_avSendIOCtrl(this.avIndex, reqType, reqData, reqData.Length);
