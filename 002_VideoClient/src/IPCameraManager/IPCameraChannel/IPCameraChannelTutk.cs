@@ -755,7 +755,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
                     else
                     {
                         logger.DebugFormat("获取设备端通话状态成功, reqSessionID = {0}, index = {1}, devSessionID = {2}, speakStatus = {3}, phoneID = {4}",
-                            reqSessionID, index, devSessionID, (int)speakStatus, phoneID);
+                            reqSessionID, index, devSessionID, speakStatus, phoneID);
 
                         // Only UnStart (the device hung up) leads to any action, and that action
                         // is a log line. Waiting, Calling and unknown values do nothing.
@@ -926,12 +926,12 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
             else if (param.Type == PTZTypeEnum.Zoom)
             {
                 // Zoom payload is three little-endian uints: the constant 2, then centre X, then
-                // centre Y. For example, centre (320, 240) gives 02 00 00 00 40 01 00 00 F0 00 00
-                // 00. A negative centre wraps, so -1 gives FF FF FF FF.
+                // centre Y. For example, centre (320, 240) gives
+                // 02 00 00 00 40 01 00 00 F0 00 00 00.
                 reqData = new byte[12];
-                Buffer.BlockCopy(UInt2ByteArrayLittle((uint)2), 0, reqData, 0, 4);
-                Buffer.BlockCopy(UInt2ByteArrayLittle((uint)param.ZoomCenterX), 0, reqData, 4, 4);
-                Buffer.BlockCopy(UInt2ByteArrayLittle((uint)param.ZoomCenterY), 0, reqData, 8, 4);
+                Buffer.BlockCopy(UInt2ByteArrayLittle(2), 0, reqData, 0, 4);
+                Buffer.BlockCopy(UInt2ByteArrayLittle(param.ZoomCenterX), 0, reqData, 4, 4);
+                Buffer.BlockCopy(UInt2ByteArrayLittle(param.ZoomCenterY), 0, reqData, 8, 4);
                 reqType = (int)InteropConstants.ENUM_AVIOCTRL_MI.IOTYPE_USER_IPCAM_IMI_MAGIC_ZOOM_REQ;
             }
 
@@ -1120,9 +1120,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
             Buffer.BlockCopy(UInt2ByteArrayLittle(this.voiceCallSessionID), 0, avReqData, 0, 4);
             Buffer.BlockCopy(UInt2ByteArrayLittle(this.voiceCallPhoneID), 0, avReqData, 4, 4);
 
-            int cmdType = (int)InteropConstants.ENUM_AVIOCTRL_MI.IOTYPE_USER_IPCAM_IMI_A2D_VOICECALL_HUNG_UP;
-
-            avCode = InteropConstants.Tutk_avSendIOCtrl(this.avIndex, cmdType, avReqData, 8);
+            avCode = InteropConstants.Tutk_avSendIOCtrl(this.avIndex, (int)InteropConstants.ENUM_AVIOCTRL_MI.IOTYPE_USER_IPCAM_IMI_A2D_VOICECALL_HUNG_UP, avReqData, 8);
             if (avCode != AppConstants.CODE_SUCCESS)
             {
                 logger.WarnFormat("关闭语音通话失败, InteropConstants.Tutk_avSendIOCtrl失败, AVIOCtrlType = {0} AVCode = {1}", InteropConstants.ENUM_AVIOCTRL_MI.IOTYPE_USER_IPCAM_IMI_A2D_VOICECALL_HUNG_UP, avCode);                
@@ -1159,7 +1157,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
             // also passed to Tutk_avSendAudioData, so the two must change together.
             byte[] frameInfo = new byte[16];
 
-            Buffer.BlockCopy(UShort2ByteArrayLittle((ushort)138), 0, frameInfo, 0, 2);
+            Buffer.BlockCopy(UShort2ByteArrayLittle(138), 0, frameInfo, 0, 2);
             frameInfo[2] = 2;
             frameInfo[3] = 0;
             frameInfo[4] = 0;
