@@ -231,11 +231,11 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
             OpenVideoParameter videoParam = (OpenVideoParameter)param;
 
             //通知摄像头打开关闭音视频模块
-            byte[] ioctrlBuf1 = new byte[2];
-            int avCode1 = InteropConstants.Tutk_avSendIOCtrl(this.avIndex, (int)InteropConstants.AVIOCtrlType.IOTYPE_INNER_SND_DATA_DELAY, ioctrlBuf1, 2);
-            if (avCode1 != AppConstants.CODE_SUCCESS)
+            byte[] sndDataDelayBuf = new byte[2];
+            int sndDataDelayCode = InteropConstants.Tutk_avSendIOCtrl(this.avIndex, (int)InteropConstants.AVIOCtrlType.IOTYPE_INNER_SND_DATA_DELAY, sndDataDelayBuf, 2);
+            if (sndDataDelayCode != AppConstants.CODE_SUCCESS)
             {
-                logger.WarnFormat("播放视频失败, InteropConstants.Tutk_avSendIOCtrl失败, AVIOCtrlType = {0} AVCode = {1}", InteropConstants.AVIOCtrlType.IOTYPE_INNER_SND_DATA_DELAY, avCode1);
+                logger.WarnFormat("播放视频失败, InteropConstants.Tutk_avSendIOCtrl失败, AVIOCtrlType = {0} AVCode = {1}", InteropConstants.AVIOCtrlType.IOTYPE_INNER_SND_DATA_DELAY, sndDataDelayCode);
                 return 1;
             }     
             
@@ -1164,7 +1164,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
 
             // Post-increment, so the first frame carries 0. The count wraps to 0 after
             // uint.MaxValue. StopVoiceCall never resets it, so a later call continues the count.
-            Buffer.BlockCopy(UInt2ByteArrayLittle(number++), 0, frameInfo, 6, 4);
+            Buffer.BlockCopy(UInt2ByteArrayLittle(audioFrameNumber++), 0, frameInfo, 6, 4);
 
             Buffer.BlockCopy(UInt2ByteArrayLittle(timestamp), 0, frameInfo, 12, 4);
 
@@ -1242,23 +1242,22 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
             // int.
             if (data.Length == 1)
             {
-                int _1 = (0xFF & data[0]);
-                return _1;
+                return 0xFF & data[0];
             }
             else if (data.Length == 2)
             {
 
-                int _1 = (0xFF & data[0]);
-                int _2 = (0xFF & data[1]) << 8;
-                return _1 | _2;
+                int byte0 = (0xFF & data[0]);
+                int byte1 = (0xFF & data[1]) << 8;
+                return byte0 | byte1;
             }
             else if (data.Length == 4)
             {
-                int _1 = (0xFF & data[0]);
-                int _2 = (0xFF & data[1]) << 8;
-                int _3 = (0xFF & data[2]) << 16;
-                int _4 = (0xFF & data[3]) << 24;
-                return (_1 | _2 | _3 | _4);
+                int byte0 = (0xFF & data[0]);
+                int byte1 = (0xFF & data[1]) << 8;
+                int byte2 = (0xFF & data[2]) << 16;
+                int byte3 = (0xFF & data[3]) << 24;
+                return (byte0 | byte1 | byte2 | byte3);
             }
             return 0;
         }
@@ -1434,7 +1433,7 @@ namespace VideoClient.IPCameraManager.IPCameraChannel
         /// <summary>
         /// 发送音频帧序号
         /// </summary>
-        private uint number = 0;
+        private uint audioFrameNumber = 0;
 
         #endregion
 
