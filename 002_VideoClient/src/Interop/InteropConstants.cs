@@ -89,9 +89,6 @@ namespace VideoClient.Interop
         public const Int32 CODE_imi_retcode_notimpl = 10;
         public const Int32 CODE_imi_retcode_uninstall = 11;
         public const Int32 CODE_imi_retcode_stop = 12;
-        /// <summary>
-        /// GetVideoPlayerErrorMessage refers to this one by name, unlike codes 1 to 12.
-        /// </summary>
         public const Int32 CODE_imi_retcode_stream_parse_fail = 6001;
         public const Int32 CODE_imi_retcode_stream_decode_fail = 6002;
         public const Int32 CODE_imi_retcode_stream_encode_fail = 6003;
@@ -1234,28 +1231,25 @@ namespace VideoClient.Interop
         {
             switch (code)
             {
-                // Cases 0 to 12 use literal numbers, not the CODE_imi_retcode_ constants. They
-                // match those constants only by value, so renumbering a constant does not move its
-                // case.
-                case 0: return "成功";
-                case 1: return "格式错误";
-                case 2: return "未知错误";
-                case 3: return "连接错误";
-                case 4: return "超时错误";
-                case 5: return "许可证错误";
-                case 6: return "能力不够";
-                case 7: return "资源不足";
-                case 8: return "参数错误";
-                case 9: return "状态错误";
-                case 10: return "此功能未实现";
-                case 11: return "安装不完全";
-                case 12: return "手动停止";
+                case CODE_imi_retcode_ok: return "成功";
+                case CODE_imi_retcode_format: return "格式错误";
+                case CODE_imi_retcode_unknown: return "未知错误";
+                case CODE_imi_retcode_connect_error: return "连接错误";
+                case CODE_imi_retcode_timeout: return "超时错误";
+                case CODE_imi_retcode_permission: return "许可证错误";
+                case CODE_imi_retcode_capability: return "能力不够";
+                case CODE_imi_retcode_resource: return "资源不足";
+                case CODE_imi_retcode_para: return "参数错误";
+                case CODE_imi_retcode_status: return "状态错误";
+                case CODE_imi_retcode_notimpl: return "此功能未实现";
+                case CODE_imi_retcode_uninstall: return "安装不完全";
+                case CODE_imi_retcode_stop: return "手动停止";
                 case CODE_imi_retcode_stream_parse_fail: return "帧数据解析失败";
                 case CODE_imi_retcode_stream_decode_fail: return "帧数据解码失败";
                 case CODE_imi_retcode_stream_encode_fail: return "帧数据编码失败";
                 case CODE_imi_retcode_stream_render_fail: return "帧数据渲染失败";
-                // This is the same text as code 2, so a caller that sees only the message cannot
-                // tell an unlisted code from CODE_imi_retcode_unknown.
+                // This is the same text as CODE_imi_retcode_unknown, so a caller that sees only the
+                // message cannot tell an unlisted code from that one.
                 default: return "未知错误";
             }
         }
