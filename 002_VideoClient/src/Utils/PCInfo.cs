@@ -135,13 +135,10 @@ namespace VideoClient.Utils
             long capacity = 0;
             ManagementObjectCollection MOReturn;
             MOReturn = new ManagementObjectSearcher("SELECT * FROM Win32_PhysicalMemory").Get();
-            int i = 1;
             foreach (ManagementObject mo in MOReturn)
             {
-                ManagementObject MO_ = (ManagementObject)mo;
                 // Capacity is in bytes and summed over all memory modules.
-                capacity += Convert.ToInt64(MO_["Capacity"]);
-                i++;
+                capacity += Convert.ToInt64(mo["Capacity"]);
             }
 
             //计算可用内存
@@ -153,13 +150,12 @@ namespace VideoClient.Utils
             long available = 0;
             foreach (ManagementObject mo in MOReturn)
             {
-                ManagementObject MO_ = (ManagementObject)mo;
-                available += Convert.ToInt64(MO_.Properties["AvailableMBytes"].Value);
+                available += Convert.ToInt64(mo.Properties["AvailableMBytes"].Value);
             }
             str.Append(available + "MB;");
             // Uses double division, so a total of 0 MB gives Infinity or NaN instead of throwing.
             // For example, 2048 of 8192 MB gives 25.00%.
-            str.AppendFormat("{0:F2}%可用; ", ((double)available / (double)(capacity / 1024 / 1024) * 100));
+            str.AppendFormat("{0:F2}%可用; ", ((double)available / (capacity / 1024 / 1024) * 100));
 
             return str.ToString();
         }
