@@ -89,7 +89,7 @@ namespace VideoClient
         /// <summary>
         /// 客户端与对应的SERVER交互时，序列号丢失产生的错误吗
         /// </summary>
-        public const int CODE_DEVICE_OFFLINE_ = -100000;
+        public const int CODE_DEVICE_DROPPED = -100000;
 
         /// <summary>
         /// Codes from -100000 downward are defined by the application and lie below every device
@@ -196,7 +196,7 @@ namespace VideoClient
                 case CODE_STATUS:
                     return "设备状态错误";
 
-                case CODE_DEVICE_OFFLINE_: ;
+                case CODE_DEVICE_DROPPED: ;
                     return "设备掉线";
 
                 case CODE_APP_EXCEPTION:
