@@ -14,7 +14,6 @@ namespace VideoClient.UserControls
 
     public partial class SetErrorUserControl : UserControl, IDropHandler
     {
-        // Fields
         private static ILog logger = LogManager.GetLogger("RealTimeVideoUserControl");
         private Size? ContainerSize;
         private int errorCode = 0;
@@ -23,7 +22,6 @@ namespace VideoClient.UserControls
         private Action<object> mouseLeftClickHandler;
         private Action<object, bool> refreshHandler;
 
-        // Events
         public event Action<DropInfo> DropAction
         {
             add
@@ -31,29 +29,29 @@ namespace VideoClient.UserControls
                 // Lock-free add: if another thread swaps the delegate between the read and the
                 // exchange, CompareExchange returns the newer value and the loop retries on it, so
                 // no subscription is lost.
-                Action<DropInfo> a = this.dropActionHandler;
-                Action<DropInfo> b;
+                Action<DropInfo> current = this.dropActionHandler;
+                Action<DropInfo> previous;
                 do
                 {
-                    b = a;
-                    Action<DropInfo> value2 = (Action<DropInfo>)Delegate.Combine(b, value);
-                    a = Interlocked.CompareExchange(ref this.dropActionHandler, value2, b);
+                    previous = current;
+                    Action<DropInfo> updated = (Action<DropInfo>)Delegate.Combine(previous, value);
+                    current = Interlocked.CompareExchange(ref this.dropActionHandler, updated, previous);
                 }
-                while (a != b);
+                while (current != previous);
             }
             remove
             {
                 // Same retry loop as add, so a removal never overwrites a concurrent add or
                 // remove.
-                Action<DropInfo> a = this.dropActionHandler;
-                Action<DropInfo> b;
+                Action<DropInfo> current = this.dropActionHandler;
+                Action<DropInfo> previous;
                 do
                 {
-                    b = a;
-                    Action<DropInfo> value2 = (Action<DropInfo>)Delegate.Remove(b, value);
-                    a = Interlocked.CompareExchange(ref this.dropActionHandler, value2, b);
+                    previous = current;
+                    Action<DropInfo> updated = (Action<DropInfo>)Delegate.Remove(previous, value);
+                    current = Interlocked.CompareExchange(ref this.dropActionHandler, updated, previous);
                 }
-                while (a != b);
+                while (current != previous);
             }
         }
 
@@ -61,27 +59,27 @@ namespace VideoClient.UserControls
         {
             add
             {
-                Action<object> a = this.mouseLeftClickHandler;
-                Action<object> b;
+                Action<object> current = this.mouseLeftClickHandler;
+                Action<object> previous;
                 do
                 {
-                    b = a;
-                    Action<object> value2 = (Action<object>)Delegate.Combine(b, value);
-                    a = Interlocked.CompareExchange(ref this.mouseLeftClickHandler, value2, b);
+                    previous = current;
+                    Action<object> updated = (Action<object>)Delegate.Combine(previous, value);
+                    current = Interlocked.CompareExchange(ref this.mouseLeftClickHandler, updated, previous);
                 }
-                while (a != b);
+                while (current != previous);
             }
             remove
             {
-                Action<object> a = this.mouseLeftClickHandler;
-                Action<object> b;
+                Action<object> current = this.mouseLeftClickHandler;
+                Action<object> previous;
                 do
                 {
-                    b = a;
-                    Action<object> value2 = (Action<object>)Delegate.Remove(b, value);
-                    a = Interlocked.CompareExchange(ref this.mouseLeftClickHandler, value2, b);
+                    previous = current;
+                    Action<object> updated = (Action<object>)Delegate.Remove(previous, value);
+                    current = Interlocked.CompareExchange(ref this.mouseLeftClickHandler, updated, previous);
                 }
-                while (a != b);
+                while (current != previous);
             }
         }
 
@@ -89,37 +87,35 @@ namespace VideoClient.UserControls
         {
             add
             {
-                Action<object, bool> a = this.refreshHandler;
-                Action<object, bool> b;
+                Action<object, bool> current = this.refreshHandler;
+                Action<object, bool> previous;
                 do
                 {
-                    b = a;
-                    Action<object, bool> value2 = (Action<object, bool>)Delegate.Combine(b, value);
-                    a = Interlocked.CompareExchange(ref this.refreshHandler, value2, b);
+                    previous = current;
+                    Action<object, bool> updated = (Action<object, bool>)Delegate.Combine(previous, value);
+                    current = Interlocked.CompareExchange(ref this.refreshHandler, updated, previous);
                 }
-                while (a != b);
+                while (current != previous);
             }
             remove
             {
-                Action<object, bool> a = this.refreshHandler;
-                Action<object, bool> b;
+                Action<object, bool> current = this.refreshHandler;
+                Action<object, bool> previous;
                 do
                 {
-                    b = a;
-                    Action<object, bool> value2 = (Action<object, bool>)Delegate.Remove(b, value);
-                    a = Interlocked.CompareExchange(ref this.refreshHandler, value2, b);
+                    previous = current;
+                    Action<object, bool> updated = (Action<object, bool>)Delegate.Remove(previous, value);
+                    current = Interlocked.CompareExchange(ref this.refreshHandler, updated, previous);
                 }
-                while (a != b);
+                while (current != previous);
             }
         }
 
-        // Constructors
         public SetErrorUserControl()
         {
             this.InitializeComponent();
         }
 
-        // Methods
         private void CaculateFitSize(Size containerSize, Size playerSize)
         {
             Size size = containerSize;
@@ -132,9 +128,9 @@ namespace VideoClient.UserControls
                     // 800x450. The guard avoids dividing by a zero snapshot size.
                     if (playerSize.Height > 0.0 && playerSize.Width > 0.0)
                     {
-                        double num = containerSize.Width / ((float)containerSize.Height);
-                        double num2 = playerSize.Width / ((float)playerSize.Height);
-                        if (num > num2)
+                        double containerRatio = containerSize.Width / ((float)containerSize.Height);
+                        double playerRatio = playerSize.Width / ((float)playerSize.Height);
+                        if (containerRatio > playerRatio)
                         {
                             // The container is wider than the snapshot, so the height is kept and
                             // the width shrinks. The cast truncates to whole pixels.
@@ -158,8 +154,8 @@ namespace VideoClient.UserControls
                     // used unchanged.
                     if (containerSize.Height > 0.0)
                     {
-                        double num3 = containerSize.Width / ((float)containerSize.Height);
-                        if (num3 > ((double)4) / (3))
+                        double containerRatio = containerSize.Width / ((float)containerSize.Height);
+                        if (containerRatio > ((double)4) / (3))
                         {
                             // For example, 1000x600 (1.67 > 1.33) becomes 800x600.
                             size = new Size((4 * containerSize.Height) / 3.0, containerSize.Height);
@@ -174,8 +170,8 @@ namespace VideoClient.UserControls
                 case VideoScaleEnum.Sixteen_Nie:
                     if (containerSize.Height > 0.0)
                     {
-                        double num4 = containerSize.Width / ((float)containerSize.Height);
-                        if (num4 > ((double)16) / (9))
+                        double containerRatio = containerSize.Width / ((float)containerSize.Height);
+                        if (containerRatio > ((double)16) / (9))
                         {
                             // For example, 1000x500 (2.0 > 1.78) becomes 889x500 (888.9 before
                             // rounding).
@@ -198,9 +194,9 @@ namespace VideoClient.UserControls
                 this.GridRoot.Width = size.Width;
                 // Half of the leftover space goes on each side, truncated to an int, so the grid
                 // sits centred.
-                int num5 = (int)(base.Width - this.GridRoot.Width) / 2;
-                int num6 = (int)(base.Height - this.GridRoot.Height) / 2;
-                this.GridRoot.Margin = new Thickness(num5, num6, num5, num6);
+                int horizontalMargin = (int)(base.Width - this.GridRoot.Width) / 2;
+                int verticalMargin = (int)(base.Height - this.GridRoot.Height) / 2;
+                this.GridRoot.Margin = new Thickness(horizontalMargin, verticalMargin, horizontalMargin, verticalMargin);
             }
         }
 
@@ -318,14 +314,14 @@ namespace VideoClient.UserControls
             this.TextBlockErrorMsg.Text = msg;
             // Uses the snapshot saved as "<deviceID>.jpg" when it exists, and otherwise the
             // default camera image.
-            string str = AppContext.Context.CameraImagePath + @"\" + deviceID + ".jpg";
-            if (!File.Exists(str))
+            string imagePath = AppContext.Context.CameraImagePath + @"\" + deviceID + ".jpg";
+            if (!File.Exists(imagePath))
             {
-                str = AppContext.Context.CameraDefaultImage;
+                imagePath = AppContext.Context.CameraDefaultImage;
             }
             // This must run before the fit below, because loading the image is what sets
             // PlayerSize.
-            this.ImageBrushBackground.ImageSource = this.GetBitmapImage(str);
+            this.ImageBrushBackground.ImageSource = this.GetBitmapImage(imagePath);
             if (this.PlayerSize != null)
             {
                 this.CaculateFitSize(new Size(this.ActualWidth, this.ActualHeight), (Size)this.PlayerSize);
