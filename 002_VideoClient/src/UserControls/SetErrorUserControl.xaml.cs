@@ -263,39 +263,39 @@ namespace VideoClient.UserControls
             this.errorCode = errorCode;
             switch (errorCode)
             {
-                case 0:
-                case 3:
-                case 4:
-                case 9:
-                case 10:
-                case 11:
-                case 12:
-                case -6:
-                case -20010:
-                case -24:
-                case -27:
-                case -48:
-                case -42:
-                case -20027:
-                case -20011:
-                case -100003:
-                case -100002:
-                case 6003:
-                case 6004:
-                case 6002:
-                case 6001:
+                case AppConstants.CODE_SUCCESS:
+                case AppConstants.CODE_DEVICE_CONNECT_ERROR:
+                case AppConstants.CODE_DEVICE_CONNECT_FAILURE:
+                case AppConstants.CODE_STATUS:
+                case AppConstants.CODE_OPEN_VIDEO_FAILED:
+                case AppConstants.CODE_OPEN_AUDIO_FAILED:
+                case AppConstants.CODE_OPEN_DEVICE_FAILURE:
+                case AppConstants.CODE_ER_FAIL_CREATE_SOCKET:
+                case AppConstants.CODE_ER_INVALID_SID:
+                case AppConstants.CODE_ER_DEVICE_NOT_LISTENING:
+                case AppConstants.CODE_ER_FAIL_CONNECT_SEARCH:
+                case AppConstants.CODE_ER_DEVICE_EXCEED_MAX_SESSION:
+                case AppConstants.CODE_ER_FAIL_SETUP_RELAY:
+                case AppConstants.CODE_ER_IOTC_CHANNEL_IN_USED:
+                case AppConstants.CODE_ER_TIMEOUT:
+                case AppConstants.CODE_DEVICE_SLEEP_FAILD:
+                case AppConstants.CODE_DEVICE_SLEEP:
+                case AppConstants.CODE_STREAM_ENCODE_FAIL:
+                case AppConstants.CODE_STREAM_RENDER_FAIL:
+                case AppConstants.CODE_STREAM_DECODE_FAIL:
+                case AppConstants.CODE_STREAM_PARSE_FAIL:
                     this.ButtonRefresh.Visibility = Visibility.Visible;
                     this.BorderMsg.Width = 300.0;
                     this.BorderMsg.Height = 100.0;
                     break;
 
-                case 6:
-                case 7:
-                case -10:
-                case -14:
-                case -90:
-                case -20009:
-                case -100001:
+                case AppConstants.CODE_DEVICE_CAPABILITY:
+                case AppConstants.CODE_OPEN_CHANNEL_RESOURE:
+                case AppConstants.CODE_ER_UNLICENSE:
+                case AppConstants.CODE_DEVICE_ID_INVALID:
+                case AppConstants.CODE_DEVICE_OFFLINE:
+                case AppConstants.CODE_USER_OR_PAW_ERROR:
+                case AppConstants.CODE_APP_EXCEPTION:
                     this.ButtonRefresh.Visibility = Visibility.Collapsed;
                     this.BorderMsg.Width = 300.0;
                     this.BorderMsg.Height = 100.0;
@@ -348,7 +348,7 @@ namespace VideoClient.UserControls
             if (this.refreshHandler != null)
             {
                 // The flag is true only for error code -100002.
-                this.refreshHandler(this, this.errorCode == -100002);
+                this.refreshHandler(this, this.errorCode == AppConstants.CODE_DEVICE_SLEEP);
             }
         }
     }
