@@ -461,7 +461,7 @@ namespace VideoClient.UserControls
                             AppContext.Context.LogoutDevice(ipCamera);
                             // This must run before the status is set to Closed below, because
                             // OpenFailSetStatus does nothing for a Closed viewport.
-                            OpenFailSetStatus(selectedViewport, ipCamera, -100000);
+                            OpenFailSetStatus(selectedViewport, ipCamera, AppConstants.CODE_DEVICE_DROPPED);
                             selectedViewport.Status = ViewportStatusEnum.Closed;
                             ipCamera.VideoStatus = VideoStatusEnum.Closed;
                             if (selectedViewport.ConnectionNumber <= 3)//不超过尝试连接的次数
@@ -605,7 +605,7 @@ namespace VideoClient.UserControls
                 RemoveOpenTimeItem(selected.ID);
                 logger.WarnFormat("获取设备密码错误, deviceID:{0}", selected.ID);
                 // Error code 3 is shown for both a null reply and a failed request status.
-                OpenFailSetStatus(selectedViewport, selected, 3);
+                OpenFailSetStatus(selectedViewport, selected, AppConstants.CODE_DEVICE_CONNECT_ERROR);
                 return false;
             }
             // The result is stored on the viewport so later logins on it skip the request. On
@@ -633,7 +633,7 @@ namespace VideoClient.UserControls
                     {
                         if (!AppContext.Context.DeviceAwaken(selected.ID))
                         {
-                            OpenFailSetStatus(selectedViewport, selected, -100003);
+                            OpenFailSetStatus(selectedViewport, selected, AppConstants.CODE_DEVICE_SLEEP_FAILD);
                             return;
                         }
                     }
@@ -641,7 +641,7 @@ namespace VideoClient.UserControls
                     {
                         if (!AppContext.Context.IsDeviceOnLine(selected.ID))
                         {
-                            OpenFailSetStatus(selectedViewport, selected, -100002);
+                            OpenFailSetStatus(selectedViewport, selected, AppConstants.CODE_DEVICE_SLEEP);
                             return;
                         }
                     }
@@ -677,7 +677,7 @@ namespace VideoClient.UserControls
                     // -20009 is handled as an expired view password. The password is fetched again
                     // and the login is retried exactly once. Any other failure, or a failed second
                     // login, falls through to the retStatus check.
-                    if (retStatus == -20009)
+                    if (retStatus == AppConstants.CODE_USER_OR_PAW_ERROR)
                     {
                         //view密码过期，获取设备密码
                         if (GetPasswordInfo(selectedViewport, selected, out password))
