@@ -77,12 +77,12 @@ namespace VideoClient.UserControls
         /// <summary>
         /// 打开设备的时间
         /// </summary>
-        private List<VideoInfo> dicOpenTime = new List<VideoInfo>();
+        private List<VideoInfo> openTimeList = new List<VideoInfo>();
 
         /// <summary>
         /// 播放结束的时间
         /// </summary>
-        private List<VideoInfo> dicPlayTime = new List<VideoInfo>();
+        private List<VideoInfo> playTimeList = new List<VideoInfo>();
 
         /// <summary>
         /// 最大化播放时间
@@ -185,7 +185,6 @@ namespace VideoClient.UserControls
                 // layout control in its current mode.
                 seting = (SetingModel)XmlHelp.XmlDeserialize(SetingFilePath, seting.GetType());
 
-                var viewportList = viewportLayoutUserControl.ViewportList.ToList();
                 switch ((LayoutModeEnum)seting.LayoutMode)
                 {
                     case LayoutModeEnum.Single:
@@ -335,8 +334,7 @@ namespace VideoClient.UserControls
         /// <param name="deviceName"></param>
         private VideoDataSource GetVideoDataSource(string deviceID, string deviceName)
         {
-            VideoDataSource dataSource = new VideoDataSource() { DeviceID = deviceID, Name = deviceName };
-            return dataSource;
+            return new VideoDataSource() { DeviceID = deviceID, Name = deviceName };
         }
 
         #endregion
@@ -377,7 +375,7 @@ namespace VideoClient.UserControls
 
                     // This start time is consumed by WritePlayVideoTime when the device drops out
                     // or its viewport is closed.
-                    dicPlayTime.Add(new VideoInfo(c.ID, System.DateTime.Now));
+                    playTimeList.Add(new VideoInfo(c.ID, System.DateTime.Now));
                     logger.InfoFormat(AppConstants.TIMESTATISTICSLOG + "视频播放开始，设备ID：{0}, 设备名称：{1}", ipCamera.ID, ipCamera.Name);
                     // One snapshot file per camera, overwritten on each capture, e.g.
                     // CameraImagePath + "\\" + "abc" + ".jpg" for ID "abc".
@@ -649,9 +647,9 @@ namespace VideoClient.UserControls
                     // Only one start time is kept per device. A repeat attempt while an entry
                     // exists keeps the earlier time, so the logged open time covers every attempt
                     // until WriteOpenVideoTime or a failure removes it.
-                    if (!dicOpenTime.Any(v => v.Key == selected.ID))
+                    if (!openTimeList.Any(v => v.Key == selected.ID))
                     {
-                        dicOpenTime.Add(new VideoInfo(selected.ID, System.DateTime.Now));
+                        openTimeList.Add(new VideoInfo(selected.ID, System.DateTime.Now));
                     }
 
                     logger.InfoFormat(AppConstants.LOGUIACTIONLOG + "打开视频操作，设备ID：{0}, 设备名称：{1}", selected.ID, selected.Name);
@@ -737,12 +735,12 @@ namespace VideoClient.UserControls
         /// <param name="ipCameraID"></param>
         private void RemoveOpenTimeItem(string ipCameraID)
         {
-            var tempOpenTime = dicOpenTime.Where(v => v.Key == ipCameraID);
+            var tempOpenTime = openTimeList.Where(v => v.Key == ipCameraID);
             // Where never returns null. When no entry matches, FirstOrDefault yields the default
             // and Remove leaves the list unchanged.
             if (tempOpenTime != null)
             {
-                dicOpenTime.Remove(tempOpenTime.FirstOrDefault());
+                openTimeList.Remove(tempOpenTime.FirstOrDefault());
             }
         }
 
@@ -874,7 +872,7 @@ namespace VideoClient.UserControls
             // The empty catch keeps timing-log problems from escaping into the native callback.
             try
             {
-                var item = dicOpenTime.Where(v => v.Key == ipCamera.ID);
+                var item = openTimeList.Where(v => v.Key == ipCamera.ID);
                 if (item == null)
                 {
                     return;
@@ -904,7 +902,7 @@ namespace VideoClient.UserControls
                 IPCameraViewModel ipCamera;
                 if (AppContext.Context.GetIPCameraViewModelByID(videoDataSource.DeviceID, out ipCamera))
                 {
-                    var item = dicPlayTime.Where(v => v.Key == ipCamera.ID);
+                    var item = playTimeList.Where(v => v.Key == ipCamera.ID);
 
                     if (item == null)
                     {
@@ -913,7 +911,7 @@ namespace VideoClient.UserControls
                     DateTime time = item.FirstOrDefault().Value;
                     TimeSpan ts = System.DateTime.Now - time;
                     logger.InfoFormat(AppConstants.TIMESTATISTICSLOG + "视频播放结束，设备ID：{0}, 设备名称：{1}, 播放时间：{2}", ipCamera.ID, ipCamera.Name, ClientUtils.GetTime(ts));
-                    dicPlayTime.Remove(item.FirstOrDefault());
+                    playTimeList.Remove(item.FirstOrDefault());
                 }
             }
             catch (Exception ex)
@@ -932,7 +930,7 @@ namespace VideoClient.UserControls
                 {
                     return;
                 }
-                var item = dicPlayTime.Where(v => v.Key == ipCamera.ID);
+                var item = playTimeList.Where(v => v.Key == ipCamera.ID);
                 if (item == null)
                 {
                     return;
@@ -940,7 +938,7 @@ namespace VideoClient.UserControls
                 DateTime time = item.FirstOrDefault().Value;
                 TimeSpan ts = System.DateTime.Now - time;
                 logger.InfoFormat(AppConstants.TIMESTATISTICSLOG + "视频播放结束，设备ID：{0}, 设备名称：{1}, 播放时间：{2}", ipCamera.ID, ipCamera.Name, ClientUtils.GetTime(ts));
-                dicPlayTime.Remove(item.FirstOrDefault());
+                playTimeList.Remove(item.FirstOrDefault());
             }
             catch (Exception ex)
             { }
