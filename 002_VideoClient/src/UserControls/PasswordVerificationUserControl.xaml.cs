@@ -22,7 +22,7 @@ namespace VideoClient.UserControls
         /// <summary>
         /// Title height restored on the viewport after a correct PIN or on close.
         /// </summary>
-        private int setTitleHeight = 30;
+        private int titleHeight = 30;
 
         private ViewportUserControl viewport;
         private IPCameraViewModel ipCamera;
@@ -69,19 +69,19 @@ namespace VideoClient.UserControls
         /// <summary>
         /// True enables all four boxes, false disables them.
         /// </summary>
-        private void SetTextBoxReadOnly(bool readOnly)
+        private void SetTextBoxEnabled(bool isEnabled)
         {
-            this.TextBoxFirst.IsEnabled = readOnly;
-            this.TextBoxSecond.IsEnabled = readOnly;
-            this.TextBoxThird.IsEnabled = readOnly;
-            this.TextBoxFourth.IsEnabled = readOnly;
+            this.TextBoxFirst.IsEnabled = isEnabled;
+            this.TextBoxSecond.IsEnabled = isEnabled;
+            this.TextBoxThird.IsEnabled = isEnabled;
+            this.TextBoxFourth.IsEnabled = isEnabled;
         }
 
         /// <summary>
         /// Keeps only the character at index 1 when a box holds two, e.g. "4" then typing "7" gives
         /// "47" and leaves "7". Assigning Password raises PasswordChanged again.
         /// </summary>
-        private void GetTextBoxShowString(PasswordBox textBox)
+        private void KeepOneCharacter(PasswordBox textBox)
         {
             if (textBox.Password.Length > 1)
             {
@@ -121,7 +121,7 @@ namespace VideoClient.UserControls
 
             this.errorCount = 0;
             this.InitControls();
-            this.SetTextBoxReadOnly(true);
+            this.SetTextBoxEnabled(true);
         }
         #endregion
 
@@ -135,7 +135,7 @@ namespace VideoClient.UserControls
             this.viewport.Status = ViewportStatusEnum.Closed;
             this.viewport.DataSource = null;
 
-            this.viewport.SetTitleHeight(this.setTitleHeight);
+            this.viewport.SetTitleHeight(this.titleHeight);
             this.NotifyPasswordClose();
         }
 
@@ -157,7 +157,7 @@ namespace VideoClient.UserControls
         {
             if (!string.IsNullOrEmpty(this.TextBoxFirst.Password))
             {
-                this.GetTextBoxShowString(this.TextBoxFirst);
+                this.KeepOneCharacter(this.TextBoxFirst);
                 this.TextBoxSecond.Focus();
             }
         }
@@ -171,7 +171,7 @@ namespace VideoClient.UserControls
             }
             else
             {
-                this.GetTextBoxShowString(this.TextBoxSecond);
+                this.KeepOneCharacter(this.TextBoxSecond);
                 this.TextBoxThird.Focus();
             }
         }
@@ -184,7 +184,7 @@ namespace VideoClient.UserControls
             }
             else
             {
-                this.GetTextBoxShowString(this.TextBoxThird);
+                this.KeepOneCharacter(this.TextBoxThird);
                 this.TextBoxFourth.Focus();
             }
         }
@@ -202,7 +202,7 @@ namespace VideoClient.UserControls
                     // Detached so the trimming assignment cannot re-enter this handler and query
                     // the server, and possibly count an error, a second time.
                     this.TextBoxFourth.PasswordChanged -= TextBoxFourth_PasswordChanged;
-                    this.GetTextBoxShowString(this.TextBoxFourth);
+                    this.KeepOneCharacter(this.TextBoxFourth);
                     this.TextBoxFourth.PasswordChanged += TextBoxFourth_PasswordChanged;
                 }
                 // The PIN is the four boxes joined in order, one character each.
@@ -221,7 +221,7 @@ namespace VideoClient.UserControls
                     else
                     {
                         // Only Init re-enables the boxes after the third failure.
-                        this.SetTextBoxReadOnly(false);
+                        this.SetTextBoxEnabled(false);
                         this.TextBlockWarning.Text = "3次录入密码错误，请稍后重试。";
                     }
                 }
@@ -229,7 +229,7 @@ namespace VideoClient.UserControls
                 {
                     this.viewport.Password = password;
                     this.viewport.PinCode = pwd;
-                    this.viewport.SetTitleHeight(this.setTitleHeight);
+                    this.viewport.SetTitleHeight(this.titleHeight);
                     this.NotifyPasswordOK();
                 }
             }
