@@ -16,16 +16,16 @@ namespace VideoClient.UserControls.Viewport
 
         private static log4net.ILog logger = log4net.LogManager.GetLogger("ViewportUserControl");
 
-        static Color color = System.Drawing.ColorTranslator.FromHtml("#3D80E5");
+        static Color highlightColor = System.Drawing.ColorTranslator.FromHtml("#3D80E5");
 
-        static Pen BackgroundPen = new Pen(color, 1);
+        static Pen BackgroundPen = new Pen(highlightColor, 1);
         public static Color VIEWPORT_NORMAL_BORDER_COLOR = Color.FromArgb(120, 124, 125);
         public static int VIEWPORT_BORDER_WIDTH = 3;
         /// <summary>
         /// The pens are static and shared by every pane. Both borders are VIEWPORT_BORDER_WIDTH, 3
         /// pixels, wide.
         /// </summary>
-        static Pen HightlightBorderPen = new Pen(color, VIEWPORT_BORDER_WIDTH);
+        static Pen HightlightBorderPen = new Pen(highlightColor, VIEWPORT_BORDER_WIDTH);
         static Pen NormalBorderPen = new Pen(VIEWPORT_NORMAL_BORDER_COLOR, VIEWPORT_BORDER_WIDTH);
 
         private System.ComponentModel.IContainer components = null;
@@ -201,7 +201,7 @@ namespace VideoClient.UserControls.Viewport
 
         public int Open(ViewportDataSource dataSource)
         {
-            this.dataSource = dataSource as ViewportDataSource;
+            this.dataSource = dataSource;
 
             this.viewportTitleUserControl.TextBlockVideoName.Text = this.dataSource.Name;
             this.PanelTitle.Controls.Add(this.elementHostTitle);
@@ -314,8 +314,7 @@ namespace VideoClient.UserControls.Viewport
             // pixel title row.
             this.Status = ViewportStatusEnum.Closed;
             this.DataSource = null;
-            int height = 30;
-            this.SetTitleHeight(height);
+            this.SetTitleHeight(30);
             this.PanelFiller.Controls.Remove(this.elementHostPasswordVerification);
         }
 
@@ -531,8 +530,8 @@ namespace VideoClient.UserControls.Viewport
             // Only a video filler is told about resizes. A button filler fills by docking alone.
             if (this.currentFiller is VideoFiller)
             {
-                var control = this.currentFiller as VideoFiller;
-                control.SetVideoPanelResize();
+                var videoFiller = this.currentFiller as VideoFiller;
+                videoFiller.SetVideoPanelResize();
             }
         }
 
