@@ -247,11 +247,11 @@ namespace VideoClient.UserControls.Viewport
 
                 // Location takes (x, y), so this first value is the horizontal offset. A 1000-wide
                 // control with an 800-wide host gives 100.
-                int top = (this.Width - this.PanelVideoHost.Size.Width) / 2;
+                int left = (this.Width - this.PanelVideoHost.Size.Width) / 2;
 
-                int left = (this.Height - this.PanelVideoHost.Size.Height) / 2;
+                int top = (this.Height - this.PanelVideoHost.Size.Height) / 2;
 
-                this.PanelVideoHost.Location = new Point(top, left);
+                this.PanelVideoHost.Location = new Point(left, top);
             }
         }
 
