@@ -175,17 +175,17 @@ namespace VideoClient.UserControls
                     return;
                 }
 
-                foreach (var animation in frameAnimation.FrameList)
+                foreach (var frame in frameAnimation.FrameList)
                 {
                     BitmapImage bitmapImage;
                     // Images that fail to load are skipped, so the frame count can be lower than
                     // the config lists.
-                    if (ClientUtils.TryCreateBitmapSource(animation.ImageUri, out bitmapImage, 0, 0))
+                    if (ClientUtils.TryCreateBitmapSource(frame.ImageUri, out bitmapImage, 0, 0))
                     {
                         FrameViewModel frameViewModel = new FrameViewModel()
                         {
                             BitmapImage = bitmapImage,
-                            StretchMode = (Stretch)animation.StretchMode
+                            StretchMode = (Stretch)frame.StretchMode
                         };
                         frameList.Add(frameViewModel);
                     }
@@ -193,10 +193,9 @@ namespace VideoClient.UserControls
             }
             ListBoxFrameList.ItemsSource = frameList;
 
-            int frameListCount = frameList.Count;
             // Playback starts from the last item, because the Completed handler moves each
             // finished frame to the front.
-            frameIndex = frameListCount - 1;
+            frameIndex = frameList.Count - 1;
 
             doubleAnimationFrames = new DoubleAnimationUsingKeyFrames();
             // Opacity is held at 1 from 0 to FrameInterval ms, so each frame stays visible for 100
