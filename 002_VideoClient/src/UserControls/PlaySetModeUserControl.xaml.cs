@@ -67,8 +67,7 @@ namespace VideoClient.UserControls
             // One handler serves all five buttons and dispatches on x:Name, so a button renamed in
             // the XAML falls to default and raises nothing.
             RadioButton radioButton = sender as RadioButton;
-            String name = radioButton.Name;
-            switch (name)
+            switch (radioButton.Name)
             {
                 case "RadioButtonOne":
                     logger.Info(AppConstants.LOGUIACTIONLOG + "设置一分格");
