@@ -267,15 +267,15 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
                 }
             }
 
-            if (data == null || dataLen < 36 || startIdx < 0 || startIdx + dataLen > data.Length)
+            if (data == null || dataLen < QuickTcpHeaderResolver.HEADER_LEN || startIdx < 0 || startIdx + dataLen > data.Length)
             {
                 logger.WarnFormat("收到的数据包长度不正确: {0}", dataLen);
                 return;
             }
 
-            int dataType = BitConverter.ToInt32(data, startIdx + 8);
-            int seq = BitConverter.ToInt32(data, startIdx + 12);
-            int keyIdx = BitConverter.ToInt32(data, startIdx + 16);
+            int dataType = BitConverter.ToInt32(data, startIdx + QuickTcpHeaderResolver.HEADER_MSG_TYPE_OFFSET);
+            int seq = BitConverter.ToInt32(data, startIdx + QuickTcpHeaderResolver.HEADER_CALL_SEQ_OFFSET);
+            int keyIdx = BitConverter.ToInt32(data, startIdx + QuickTcpHeaderResolver.HEADER_KEY_IDX_OFFSET);
             logger.InfoFormat("收到服务器消息, 类型{0}, seq:{1}, keyIdx:{2}", dataType, seq, keyIdx);
 
             if (KeyList.Count == 0)
@@ -287,13 +287,13 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
                 }
 
                 //略过头部
-                startIdx += 36;
-                dataLen -= 36;
+                startIdx += QuickTcpHeaderResolver.HEADER_LEN;
+                dataLen -= QuickTcpHeaderResolver.HEADER_LEN;
             }
             else if (keyIdx >= 0 && keyIdx < KeyList.Count)
             {
                 byte[] key = KeyList[keyIdx];
-                byte[] origData = CryptoUtils.AesDecrypt(data, startIdx + 36, dataLen - 36, key);
+                byte[] origData = CryptoUtils.AesDecrypt(data, startIdx + QuickTcpHeaderResolver.HEADER_LEN, dataLen - QuickTcpHeaderResolver.HEADER_LEN, key);
 
                 if (origData != null)
                 {
@@ -307,7 +307,7 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
                     return;
                 }
             }
-            else if (dataLen > 36)
+            else if (dataLen > QuickTcpHeaderResolver.HEADER_LEN)
             {
                 logger.WarnFormat("指定的密钥Index不正确: {0}", keyIdx);
                 return;
@@ -457,7 +457,7 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
                 {
                     int nextKeyIdx = -1;
 
-                    writer.Write(1246974794);
+                    writer.Write(QuickTcpHeaderResolver.PACKAGE_HEADER);
                     if (dataToSend != null && dataToSend.Length > 0)
                     {
                         if (KeyList.Count > 0)
@@ -503,11 +503,11 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
 
 		protected SocketError SendNoneDataPackage(QuickTcpMsgType type, int seq)
         {
-            byte[] buf = new byte[36];
-            Buffer.BlockCopy(BitConverter.GetBytes(1246974794), 0, buf, 0, 4);
-            Buffer.BlockCopy(BitConverter.GetBytes((int)type), 0, buf, 8, 4);
-            Buffer.BlockCopy(BitConverter.GetBytes(seq), 0, buf, 12, 4);
-            Buffer.BlockCopy(BitConverter.GetBytes(-1), 0, buf, 16, 4);
+            byte[] buf = new byte[QuickTcpHeaderResolver.HEADER_LEN];
+            Buffer.BlockCopy(BitConverter.GetBytes(QuickTcpHeaderResolver.PACKAGE_HEADER), 0, buf, 0, 4);
+            Buffer.BlockCopy(BitConverter.GetBytes((int)type), 0, buf, QuickTcpHeaderResolver.HEADER_MSG_TYPE_OFFSET, 4);
+            Buffer.BlockCopy(BitConverter.GetBytes(seq), 0, buf, QuickTcpHeaderResolver.HEADER_CALL_SEQ_OFFSET, 4);
+            Buffer.BlockCopy(BitConverter.GetBytes(-1), 0, buf, QuickTcpHeaderResolver.HEADER_KEY_IDX_OFFSET, 4);
             lock (sendSyncRoot)
             {
                 return tcpClient.SendAsync(buf);
