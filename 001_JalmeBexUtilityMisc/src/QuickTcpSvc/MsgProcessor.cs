@@ -412,7 +412,7 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
             using (MemoryStream ms = new MemoryStream())
             using (BinaryWriter writer = new BinaryWriter(ms))
             {
-                writer.Write(0x4A53534A);
+                writer.Write(QuickTcpHeaderResolver.PACKAGE_HEADER);
 
                 int keyIdx = -1;
                 if (dataToSend != null && dataToSend.Length > 0)
@@ -458,11 +458,11 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
 
         protected SocketError SendNoneDataPackage(int clientHandle, ClientInfo clientInfo, QuickTcpMsgType type, int callSeq)
         {
-            byte[] package = new byte[36];
-            Buffer.BlockCopy(BitConverter.GetBytes(0x4A53534A), 0, package, 0, 4);
-            Buffer.BlockCopy(BitConverter.GetBytes((int)type), 0, package, 8, 4);
-            Buffer.BlockCopy(BitConverter.GetBytes(callSeq), 0, package, 12, 4);
-            Buffer.BlockCopy(BitConverter.GetBytes(-1), 0, package, 16, 4);
+            byte[] package = new byte[QuickTcpHeaderResolver.HEADER_LEN];
+            Buffer.BlockCopy(BitConverter.GetBytes(QuickTcpHeaderResolver.PACKAGE_HEADER), 0, package, 0, 4);
+            Buffer.BlockCopy(BitConverter.GetBytes((int)type), 0, package, QuickTcpHeaderResolver.HEADER_MSG_TYPE_OFFSET, 4);
+            Buffer.BlockCopy(BitConverter.GetBytes(callSeq), 0, package, QuickTcpHeaderResolver.HEADER_CALL_SEQ_OFFSET, 4);
+            Buffer.BlockCopy(BitConverter.GetBytes(-1), 0, package, QuickTcpHeaderResolver.HEADER_KEY_IDX_OFFSET, 4);
             lock (clientInfo.SendSyncRoot)
             {
                 return this.tcpServer.SendAsync(clientHandle, package);
@@ -579,9 +579,9 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
                     }
                 }
 
-                int cmdType = BitConverter.ToInt32(targetBuffer, targetStart + 8);
-                int callSeq = BitConverter.ToInt32(targetBuffer, targetStart + 12);
-                int keyIdx = BitConverter.ToInt32(targetBuffer, targetStart + 16);
+                int cmdType = BitConverter.ToInt32(targetBuffer, targetStart + QuickTcpHeaderResolver.HEADER_MSG_TYPE_OFFSET);
+                int callSeq = BitConverter.ToInt32(targetBuffer, targetStart + QuickTcpHeaderResolver.HEADER_CALL_SEQ_OFFSET);
+                int keyIdx = BitConverter.ToInt32(targetBuffer, targetStart + QuickTcpHeaderResolver.HEADER_KEY_IDX_OFFSET);
                 logger.InfoFormat("收到客户端{2}({1})发送信息{0}, seq:{3}, keyIdx:{4}",
                     cmdType, e.ClientSocket.RemoteEndPoint, e.ClientHandle, callSeq, keyIdx);
 
@@ -593,15 +593,15 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
                         return;
                     }
 
-                    targetStart += 36;
-                    targetLen -= 36;
+                    targetStart += QuickTcpHeaderResolver.HEADER_LEN;
+                    targetLen -= QuickTcpHeaderResolver.HEADER_LEN;
                 }
                 else
                 {
                     if (keyIdx >= 0 && keyIdx < this.KeyList.Count)
                     {
                         byte[] key = this.KeyList[keyIdx];
-                        byte[] decryptedData = CryptoUtils.AesDecrypt(targetBuffer, targetStart + 36, targetLen - 36, key);
+                        byte[] decryptedData = CryptoUtils.AesDecrypt(targetBuffer, targetStart + QuickTcpHeaderResolver.HEADER_LEN, targetLen - QuickTcpHeaderResolver.HEADER_LEN, key);
                         if (decryptedData != null)
                         {
                             targetBuffer = decryptedData;
@@ -610,28 +610,28 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
                         }
                         else
                         {
-                            if (targetLen > 36)
+                            if (targetLen > QuickTcpHeaderResolver.HEADER_LEN)
                             {
                                 logger.Warn("解密客户端数据失败");
                                 this.SendNoneDataPackage(e.ClientHandle, info, QuickTcpMsgType.InvalidMsg, callSeq);
                                 return;
                             }
 
-                            targetStart += 36;
-                            targetLen -= 36;
+                            targetStart += QuickTcpHeaderResolver.HEADER_LEN;
+                            targetLen -= QuickTcpHeaderResolver.HEADER_LEN;
                         }
                     }
                     else
                     {
-                        if (targetLen > 36)
+                        if (targetLen > QuickTcpHeaderResolver.HEADER_LEN)
                         {
                             logger.WarnFormat("指定的keyIdx不正确: {0}", keyIdx);
                             this.SendNoneDataPackage(e.ClientHandle, info, QuickTcpMsgType.InvalidMsg, callSeq);
                             return;
                         }
 
-                        targetStart += 36;
-                        targetLen -= 36;
+                        targetStart += QuickTcpHeaderResolver.HEADER_LEN;
+                        targetLen -= QuickTcpHeaderResolver.HEADER_LEN;
                     }
                 }
 
