@@ -122,7 +122,7 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
         {
             logger.Info("事件推送服务停止...");
 
-            this.monitorTimer.Change(0, -1);
+            this.monitorTimer.Change(0, Timeout.Infinite);
 
             this.tcpServer.Stop();
 
