@@ -421,9 +421,7 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
                     {
                         lock (this.rand) keyIdx = this.rand.Next(this.KeyList.Count);
                         byte[] key = this.KeyList[keyIdx];
-                        byte[] encryptedData = CryptoUtils.AesEncrypt(dataToSend, key);
-
-                        dataToSend = encryptedData;
+                        dataToSend = CryptoUtils.AesEncrypt(dataToSend, key);
                     }
 
                     writer.Write(dataToSend.Length);

@@ -464,8 +464,7 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
                         {
                             nextKeyIdx = rand.Next(KeyList.Count);
                             byte[] key = KeyList[nextKeyIdx];
-                            byte[] encDataToSend = CryptoUtils.AesEncrypt(dataToSend, key);
-                            dataToSend = encDataToSend;
+                            dataToSend = CryptoUtils.AesEncrypt(dataToSend, key);
                         }
 
                         writer.Write(dataToSend.Length);

@@ -26,8 +26,7 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
             {
                 return -1;
             }
-            int packageSize = BitConverter.ToInt32(headerBuffer, offset + HEADER_DATA_LEN_OFFSET);
-            return packageSize;
+            return BitConverter.ToInt32(headerBuffer, offset + HEADER_DATA_LEN_OFFSET);
         }
 
         /// <summary>
