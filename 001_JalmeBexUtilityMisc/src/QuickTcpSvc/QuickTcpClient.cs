@@ -23,7 +23,7 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
         
         private TcpCli tcpClient;
         private ITcpClientMsgHandler bizHandler;
-        private Dictionary<int, SyncComuni> reqeustMap; 
+        private Dictionary<int, SyncComuni> requestMap; 
         private TimeSpan msgTimeout;
         private QuickTcpHeaderResolver tcpHeaderResolver;
         private object sendSyncRoot = new object();
@@ -52,7 +52,7 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
             tcpHeaderResolver = new QuickTcpHeaderResolver();
             msgTimeout = config.MsgTimeout;
 
-            reqeustMap = new Dictionary<int, SyncComuni>();
+            requestMap = new Dictionary<int, SyncComuni>();
             tcpClient = new TcpCli(tcpHeaderResolver, config.ReceiveBufferSize);
             tcpClient.Connected += new EventHandler<NetEventArgs>(tcpClient_Connected);
             tcpClient.DataReceived += new EventHandler<DataReceivedEventArgs>(tcpClient_DataReceived);
@@ -126,7 +126,7 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
 
                 logger.DebugFormat("开始发送指令：{0}({1}), 参数：{2}", xmlType, seq, xmlMsg);
                 SyncComuni sync = new SyncComuni();
-                lock (reqeustMap) reqeustMap.Add(seq, sync);
+                lock (requestMap) requestMap.Add(seq, sync);
                 PackAndSend(QuickTcpMsgType.XmlMsg, buf, seq);
                 bool gotSignal = sync.ResetEvent.WaitOne(timeout);
 
@@ -145,7 +145,7 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
             }
             finally
             {
-                lock (reqeustMap) reqeustMap.Remove(seq);
+                lock (requestMap) requestMap.Remove(seq);
             }
         }
 
@@ -161,7 +161,7 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
             {
                 logger.DebugFormat("开始发送rawMsg消息, Seq:{0}", seq);
                 SyncComuni sync = new SyncComuni();
-                lock (reqeustMap) reqeustMap.Add(seq, sync);
+                lock (requestMap) requestMap.Add(seq, sync);
                 PackAndSend(QuickTcpMsgType.RawMsg, rawMsg, seq);
                 bool gotSignal = sync.ResetEvent.WaitOne(timeout);
                 
@@ -180,7 +180,7 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
             }
             finally
             {
-                lock (reqeustMap) reqeustMap.Remove(seq);
+                lock (requestMap) requestMap.Remove(seq);
             }
         }
 
@@ -370,7 +370,7 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
             {
                 //获取死等的同步对象．
                 SyncComuni internalSync;
-                lock (reqeustMap) reqeustMap.TryGetValue(seq, out internalSync);
+                lock (requestMap) requestMap.TryGetValue(seq, out internalSync);
                 if (internalSync != null)
                 {
                     //后面是4字节请求类型, 需要跳过
@@ -394,7 +394,7 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
             {
                 //获取死等的同步对象．
                 SyncComuni internalSync;
-                lock (reqeustMap) reqeustMap.TryGetValue(seq, out internalSync);
+                lock (requestMap) requestMap.TryGetValue(seq, out internalSync);
                 if (internalSync != null)
                 {
                     internalSync.ResponseData = new byte[dataLength];
