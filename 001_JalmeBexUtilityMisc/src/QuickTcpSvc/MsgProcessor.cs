@@ -170,13 +170,13 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
 
                 if (client != null)
                 {
-                    int seed = Interlocked.Decrement(ref this.seqSeed);
+                    int callSeq = Interlocked.Decrement(ref this.seqSeed);
                     byte[] data = System.Text.Encoding.UTF8.GetBytes(xmlMsg);
                     byte[] msg = new byte[data.Length + 4];
                     Buffer.BlockCopy(BitConverter.GetBytes(evtType), 0, msg, 0, 4);
                     Buffer.BlockCopy(data, 0, msg, 4, data.Length);
                     
-                    this.PackAndSend(clientHandle, client, QuickTcpMsgType.PushXmlEvent, msg, seed);
+                    this.PackAndSend(clientHandle, client, QuickTcpMsgType.PushXmlEvent, msg, callSeq);
                 }
             }
             catch (System.ApplicationException ex)
@@ -201,8 +201,8 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
 
                 if (client != null)
                 {
-                    int seed = Interlocked.Decrement(ref this.seqSeed);
-                    this.PackAndSend(clientHandle, client, QuickTcpMsgType.PushRawEvent, rawMsg, seed);
+                    int callSeq = Interlocked.Decrement(ref this.seqSeed);
+                    this.PackAndSend(clientHandle, client, QuickTcpMsgType.PushRawEvent, rawMsg, callSeq);
                 }
             }
             catch (System.ApplicationException ex)
@@ -313,8 +313,8 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
                         
                         try
                         {
-                            int seed = Interlocked.Decrement(ref this.seqSeed);
-                            this.PackAndSend(clientHandle, client, msgType, eventData, seed);
+                            int callSeq = Interlocked.Decrement(ref this.seqSeed);
+                            this.PackAndSend(clientHandle, client, msgType, eventData, callSeq);
                         }
                         catch (Exception ex)
                         {
