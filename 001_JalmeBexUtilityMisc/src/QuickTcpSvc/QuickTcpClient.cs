@@ -339,7 +339,7 @@ namespace JalmeBex.Utility.Misc.QuickTcpSvc
                     HandleRawMsgAck(data, startIdx, dataLen, seq);
                     break;
                 default:
-                    logger.InfoFormat("忽略未知消息,类型:{0}", dataType);;
+                    logger.InfoFormat("忽略未知消息,类型:{0}", dataType);
                     break;
             }
         }
