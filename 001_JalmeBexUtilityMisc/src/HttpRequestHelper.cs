@@ -10,15 +10,15 @@ namespace JalmeBex.Utility.Misc
     {
         public static String PostData(String url, String data)
         {
-            HttpWebRequest requestHelper = (HttpWebRequest)WebRequest.Create(url);
-            requestHelper.Method = "POST";
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
+            request.Method = "POST";
             Byte[] postData = Encoding.UTF8.GetBytes(data);
-            requestHelper.ContentLength = postData.Length;
-            requestHelper.ContentType = "application/x-www-form-urlencoded";
-            Stream writer = requestHelper.GetRequestStream();
+            request.ContentLength = postData.Length;
+            request.ContentType = "application/x-www-form-urlencoded";
+            Stream writer = request.GetRequestStream();
             writer.Write(postData, 0, postData.Length);
             writer.Close();
-            HttpWebResponse response = (HttpWebResponse)requestHelper.GetResponse();
+            HttpWebResponse response = (HttpWebResponse)request.GetResponse();
             StreamReader sr = new StreamReader(response.GetResponseStream(), Encoding.UTF8);
             String retVal = sr.ReadToEnd();
             response.Close();
@@ -28,15 +28,15 @@ namespace JalmeBex.Utility.Misc
 
         public static void PostData2(String url, String data)
         {
-            HttpWebRequest requestHelper = (HttpWebRequest)WebRequest.Create(url);
-            requestHelper.Method = "POST";
+            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
+            request.Method = "POST";
             Byte[] postData = Encoding.UTF8.GetBytes(data);
-            requestHelper.ContentLength = postData.Length;
-            requestHelper.ContentType = "text/xml";
-            Stream writer = requestHelper.GetRequestStream();
+            request.ContentLength = postData.Length;
+            request.ContentType = "text/xml";
+            Stream writer = request.GetRequestStream();
             writer.Write(postData, 0, postData.Length);
             writer.Close();
-            requestHelper.GetResponse().Close();
+            request.GetResponse().Close();
         }
 
         public static void WriteResponse<Item>(HttpResponse pageResponse, Item item)
