@@ -142,11 +142,11 @@ namespace JalmeBex.Utility.Misc.DS
         public void Enqueue(Int32 priority, ITEM item)
         {
             CheckPriority(priority);
-            List<ITEM> queueItem = (List<ITEM>)queues[priority];
+            List<ITEM> queue = (List<ITEM>)queues[priority];
 
-            lock (queueItem)
+            lock (queue)
             {
-                queueItem.Add(item);
+                queue.Add(item);
             }
         }
 
@@ -159,13 +159,13 @@ namespace JalmeBex.Utility.Misc.DS
         {
             CheckPriority(priority);
 
-            List<ITEM> queueItem = (List<ITEM>)queues[priority];
-            lock (queueItem)
+            List<ITEM> queue = (List<ITEM>)queues[priority];
+            lock (queue)
             {
-                if (queueItem.Count > 0)
+                if (queue.Count > 0)
                 {
-                    ITEM item = queueItem[0];
-                    queueItem.RemoveAt(0);
+                    ITEM item = queue[0];
+                    queue.RemoveAt(0);
 
                     return item;
                 }
@@ -182,10 +182,10 @@ namespace JalmeBex.Utility.Misc.DS
         {
             for (Int32 priority = 0; priority < QueueCount; priority++)
             {
-                List<ITEM> queueItem = (List<ITEM>)queues[priority];
-                lock (queueItem)
+                List<ITEM> queue = (List<ITEM>)queues[priority];
+                lock (queue)
                 {
-                    if (queueItem.Count == 0)
+                    if (queue.Count == 0)
                     {
                         continue;
                     }
@@ -206,12 +206,12 @@ namespace JalmeBex.Utility.Misc.DS
         {
             for (Int32 priority = 0; priority < QueueCount; priority++)
             {
-                List<ITEM> queueItem = (List<ITEM>)queues[priority];
-                lock (queueItem)
+                List<ITEM> queue = (List<ITEM>)queues[priority];
+                lock (queue)
                 {
-                    if (queueItem.Count > 0)
+                    if (queue.Count > 0)
                     {
-                        result = queueItem[0];
+                        result = queue[0];
                         return priority;
                     }
                 }
@@ -242,16 +242,16 @@ namespace JalmeBex.Utility.Misc.DS
         /// <returns></returns>
         public ITEM Remove(Int32 priority, ItemSelector itemSelector)
         {
-            List<ITEM> queueItem = (List<ITEM>)queues[priority];
+            List<ITEM> queue = (List<ITEM>)queues[priority];
 
-            lock (queueItem)
+            lock (queue)
             {
-                for (Int32 k = 0; k < queueItem.Count; k++)
+                for (Int32 k = 0; k < queue.Count; k++)
                 {
-                    if (itemSelector(queueItem[k]))
+                    if (itemSelector(queue[k]))
                     {
-                        ITEM mappedItem = queueItem[k];
-                        queueItem.RemoveAt(k);
+                        ITEM mappedItem = queue[k];
+                        queue.RemoveAt(k);
 
                         return mappedItem;
                     }
@@ -270,8 +270,8 @@ namespace JalmeBex.Utility.Misc.DS
             Int32[] infos = new Int32[queueCount];
             for (Int32 priority = 0; priority < queueCount; priority++)
             {
-                List<ITEM> queueItem = (List<ITEM>)queues[priority];
-                infos[priority] = queueItem.Count;
+                List<ITEM> queue = (List<ITEM>)queues[priority];
+                infos[priority] = queue.Count;
             }
 
             return infos;
