@@ -118,10 +118,9 @@ namespace JalmeBex.Utility.Misc
 
         private Color GetControllableColor(int colorBase = 200, int randRange = 55)
         {
-            Color color = Color.FromArgb(rand.Next(randRange) + colorBase,
+            return Color.FromArgb(rand.Next(randRange) + colorBase,
                 rand.Next(randRange) + colorBase,
                 rand.Next(randRange) + colorBase);
-            return color;
         }
 
         /// <summary>
