@@ -66,9 +66,7 @@ namespace JalmeBex.Utility.Misc.Schedule
             {
                 // Each run is limited to the span from StartTime to EndTime; for example 08:00 to
                 // 10:30 gives a limit of 2 h 30 min.
-                TimeSpan ts = setting.EndTime.Value - setting.StartTime;
-                tskDef.Settings.ExecutionTimeLimit = ts;
-
+                tskDef.Settings.ExecutionTimeLimit = setting.EndTime.Value - setting.StartTime;
             }
 
             TaskFolder taskFolder = GetFolder(setting.Folder);
