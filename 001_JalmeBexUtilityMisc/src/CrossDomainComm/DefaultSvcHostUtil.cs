@@ -20,8 +20,7 @@ namespace JalmeBex.Utility.Misc.CrossDomainComm
         /// <returns>The default service host with default settings.</returns>
         public static ServiceHost GetDefaultServiceHost(ICommMgr host, WcfChannelType channelType, string uri)
         {
-            Binding binding = GetServiceBinding(channelType);
-            return CreateServiceHost(binding, host, uri);
+            return CreateServiceHost(GetServiceBinding(channelType), host, uri);
         }
 
         /// <summary>
@@ -36,8 +35,7 @@ namespace JalmeBex.Utility.Misc.CrossDomainComm
         /// </returns>
         public static ServiceHost GetDefaultServiceHost(ICommMgr host, WcfChannelType channelType, string uri, CommServiceSettings setting)
         {
-            Binding binding = GetServiceBinding(channelType, setting);
-            return CreateServiceHost(binding, host, uri);
+            return CreateServiceHost(GetServiceBinding(channelType, setting), host, uri);
         }
 
         /// <summary>
@@ -65,8 +63,7 @@ namespace JalmeBex.Utility.Misc.CrossDomainComm
 
         private static Binding GetServiceBinding(WcfChannelType channelType)
         {
-            CommServiceSettings setting = new CommServiceSettings();
-            return GetServiceBinding(channelType, setting);
+            return GetServiceBinding(channelType, new CommServiceSettings());
         }
 
         private static Binding GetServiceBinding(WcfChannelType channelType, CommServiceSettings setting)
@@ -91,18 +88,15 @@ namespace JalmeBex.Utility.Misc.CrossDomainComm
 
                     break;
                 case WcfChannelType.NamedPipe:
-                    NetNamedPipeBinding pipeBinding = new NetNamedPipeBinding()
+                    binding = new NetNamedPipeBinding()
                     {
                         Security = { Mode = NetNamedPipeSecurityMode.None },
                         MaxReceivedMessageSize = setting.MaxReceivedMessageSize,
                         ReaderQuotas = defaultReaderQuotas,
                     };
-
-                    binding = pipeBinding;
                     break;
                 default:
-                    CustomBinding customBinding = new CustomBinding();
-                    binding = customBinding;
+                    binding = new CustomBinding();
                     break;
             }
 
