@@ -67,20 +67,20 @@ namespace JalmeBex.Utility.Misc
             IPEndPoint[] ipEndPoints = ipGlobalProperties.GetActiveTcpListeners();
             IPEndPoint[] ipEndPointsudp = ipGlobalProperties.GetActiveUdpListeners();
             TcpConnectionInformation[] tcpConnInfoArray = ipGlobalProperties.GetActiveTcpConnections();
-            List<int> intList = new List<int>();
+            List<int> ports = new List<int>();
             foreach (IPEndPoint endPoint in ipEndPoints)
             {
-                intList.Add(endPoint.Port);
+                ports.Add(endPoint.Port);
             }
             foreach (IPEndPoint endPoint in ipEndPointsudp)
             {
-                intList.Add(endPoint.Port);
+                ports.Add(endPoint.Port);
             }
-            foreach (TcpConnectionInformation endPoint in tcpConnInfoArray)
+            foreach (TcpConnectionInformation connection in tcpConnInfoArray)
             {
-                intList.Add(endPoint.LocalEndPoint.Port);
+                ports.Add(connection.LocalEndPoint.Port);
             }
-            return intList;
+            return ports;
         }
 
         /// <summary>
