@@ -61,8 +61,8 @@ namespace JalmeBex.Utility.Misc.Encryption
                 GCHandle pin = GCHandle.Alloc(plainBytes, GCHandleType.Pinned);
                 try
                 {
-                    IntPtr objPtr = Marshal.UnsafeAddrOfPinnedArrayElement(plainBytes, startOffset);
-                    int retCode = CryptoUtils.Aes128_EcbEncode(key, objPtr, length, encryptedBytes, encryptedSize);
+                    IntPtr plainPtr = Marshal.UnsafeAddrOfPinnedArrayElement(plainBytes, startOffset);
+                    int retCode = CryptoUtils.Aes128_EcbEncode(key, plainPtr, length, encryptedBytes, encryptedSize);
                     if (retCode != 0)
                         return null;
 
