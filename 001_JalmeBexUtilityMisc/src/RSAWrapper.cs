@@ -116,8 +116,8 @@ namespace JalmeBex.Utility.Misc
 
         public string EncryptString(string plainText)
         {
-            byte[] plainText_ = Encoding.Default.GetBytes(plainText);
-            byte[] encData = Encrypt(plainText_);
+            byte[] plainBytes = Encoding.Default.GetBytes(plainText);
+            byte[] encData = Encrypt(plainBytes);
             return Convert.ToBase64String(encData);
         }
 
@@ -132,13 +132,13 @@ namespace JalmeBex.Utility.Misc
 
             while (toEncrypted > 0)
             {
-                int endoffset = toEncrypted > blockSize ? blockSize : toEncrypted;
-                byte[] plainData = new byte[endoffset];
-                Buffer.BlockCopy(dataToEncrypt, srcOffset, plainData, 0, endoffset);
+                int chunkSize = toEncrypted > blockSize ? blockSize : toEncrypted;
+                byte[] plainData = new byte[chunkSize];
+                Buffer.BlockCopy(dataToEncrypt, srcOffset, plainData, 0, chunkSize);
                 byte[] encryData = rsaProvider.Encrypt(plainData, false);
                 Buffer.BlockCopy(encryData, 0, encryptedBytes, dstOffset, encryData.Length);
-                srcOffset += endoffset;
-                toEncrypted -= endoffset;
+                srcOffset += chunkSize;
+                toEncrypted -= chunkSize;
                 dstOffset += encryData.Length;
             }
             
